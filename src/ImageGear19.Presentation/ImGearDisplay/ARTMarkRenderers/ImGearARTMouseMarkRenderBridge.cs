@@ -1,0 +1,64 @@
+using System.Windows;
+using System.Windows.Controls;
+using ImageGear.ART;
+using ImageGear.Core;
+using ImageGear.Display;
+
+namespace HitTesting
+{
+	#region NamedCanvasFinder
+	class NamedCanvasFinder : CalloutView
+	{
+		private Canvas					_theCanvas;
+		private readonly string			_kNameStody;
+		private ImGearDisplayScaleSettings		_scaleSettings;
+		private IImGearScrollableView	_scrollableDisplay;
+
+		#region public properties
+		public Canvas Canvas
+		{
+			get { return _theCanvas; }
+		}
+
+		public IImGearScrollableView	 ScrollableView
+		{
+			get { return _scrollableDisplay; }
+			set { _scrollableDisplay = value; }
+		}
+
+		public ImGearDisplayScaleSettings ScaleSettings
+		{
+			get { return _scaleSettings; }
+			set { _scaleSettings = value; }
+		}
+		#endregion
+
+		#region private helpers
+		private Canvas GetCanvasFromChild( Canvas inParent )
+		{
+			Canvas				canvas = null;
+
+			foreach( UIElement element in inParent.Children )
+			{
+				Canvas info = element as Canvas;
+
+				if( info != null )
+				{
+					string name = info.Name;
+
+					if( ( name != null ) && ( name.Length > this._kNameStody.Length ) )
+					{
+						if( name.Substring( 0, this._kNameStody.Length ) == this._kNameStody )
+						{
+							canvas = element as Canvas;
+						}
+					}
+				}
+			}
+
+			return( canvas );
+		}
+		#endregion
+	}
+	#endregion
+}

@@ -1,0 +1,47 @@
+namespace ImageGear.ART
+{
+    /// <summary>
+    /// This class is used to abstract the parameters used for the mark presentation layer
+    /// </summary>
+    public class ImGearARTPresentationState
+    {
+        //*************************************************************************
+        //Private member variables:
+
+        private CalloutView resolution;
+        private ArtPlacement imageZone;
+
+        //*************************************************************************
+        //Properties
+
+        /// <summary>
+        /// returns the resolution of the device being used
+        /// </summary>
+        private CalloutView Resolution
+        {
+            get
+            {
+                return resolution;
+            }
+            set
+            {
+                resolution = value;
+            }
+        }
+
+        /// <summary>
+        /// returns the image zone currently in use
+        /// </summary>
+        private ArtPlacement ImageZone
+        {
+            get
+            {
+                return imageZone;
+            }
+            set
+            {
+                imageZone = value;
+            }
+        }
+    }
+}

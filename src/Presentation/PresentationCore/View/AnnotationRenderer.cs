@@ -1,0 +1,439 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using ImageGear.ART;
+using ImageGear.Core;
+using ImageGear.Display;
+using ႠႤ;
+using HitTesting;
+using Drawing.Geometry;
+using CalloutHitTesting;
+
+namespace Drawing.Rendering
+{
+  internal partial class AnnotationRenderer : AnnotationBase
+  {
+    public static Stream FindResourceStream(string resourceName)
+    {
+      string[] assemblies = Assembly.GetExecutingAssembly().GetManifestResourceNames();
+      foreach (string s in assemblies)
+      {
+        if (s.EndsWith(resourceName))
+          return Assembly.GetExecutingAssembly().GetManifestResourceStream(s);
+      }
+      return null;
+    }
+
+    public struct HandleStyle
+    {
+      public static readonly System.Windows.Media.Color FillColor = Colors.White;
+      public static readonly System.Windows.Media.Color BorderColor = Colors.Blue;
+      public static readonly int BorderWidth = 1;
+      public static readonly int Opacity = (int)byte.MaxValue;
+    }
+
+    private const int SemiTransparentAlpha = 127;
+    private TextBlock measureTextBlock = (TextBlock) null;
+    private double handleSize = 8.0;
+    private System.Windows.Media.Color semiTransparentWhite = Color.FromArgb((byte) 127, Colors.White.R, Colors.White.G, Colors.White.B);
+
+    public IImGearRectangle CreateHandleBounds(IImGearPoint center)
+    {
+      return (IImGearRectangle) new ImGearRectangle((int) System.Math.Round((double) center.X - this.handleSize / 2.0), (int) System.Math.Round((double) center.Y - this.handleSize / 2.0), (int) System.Math.Round(this.handleSize), (int) System.Math.Round(this.handleSize));
+    }
+
+    private void AddHandle(ref List<UIElement> elements, ImGearPoint point)
+    {
+      Rectangle rectangle = new Rectangle();
+      rectangle.Opacity = (double) HandleStyle.Opacity;
+      rectangle.Fill = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.FillColor);
+      rectangle.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.BorderColor);
+      rectangle.StrokeThickness = (double) HandleStyle.BorderWidth;
+      rectangle.Width = this.handleSize;
+      rectangle.Height = this.handleSize;
+      Canvas.SetLeft((UIElement) rectangle, (double) point.X - this.handleSize / 2.0);
+      Canvas.SetTop((UIElement) rectangle, (double) point.Y - this.handleSize / 2.0);
+      elements.Add((UIElement) rectangle);
+    }
+
+    private IList<UIElement> CreateHandles(ImGearPoint[] points)
+    {
+      List<UIElement> uiElementList = new List<UIElement>();
+      foreach (ImGearPoint imGearPoint in points)
+      {
+        Rectangle rectangle = new Rectangle();
+        rectangle.Opacity = (double) HandleStyle.Opacity;
+        rectangle.Fill = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.FillColor);
+        rectangle.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.BorderColor);
+        rectangle.StrokeThickness = (double) HandleStyle.BorderWidth;
+        rectangle.Width = this.handleSize;
+        rectangle.Height = this.handleSize;
+        Canvas.SetLeft((UIElement) rectangle, (double) imGearPoint.X - this.handleSize / 2.0);
+        Canvas.SetTop((UIElement) rectangle, (double) imGearPoint.Y - this.handleSize / 2.0);
+        uiElementList.Add((UIElement) rectangle);
+      }
+      return (IList<UIElement>) uiElementList;
+    }
+
+    public void Draw(ImGearARTText mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new ArtTextView(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    private Canvas FindCanvas(Canvas parent, string name)
+    {
+      Canvas canvas1 = (Canvas) null;
+      Canvas canvas2 = (Canvas) null;
+      foreach (UIElement child in parent.Children)
+      {
+        if (child.GetType() == typeof (Canvas))
+        {
+          canvas1 = child as Canvas;
+          if (name == null)
+          {
+            if (canvas1.Children.Count > 0 && canvas1.Children[0] is Image)
+            {
+              canvas2 = canvas1;
+              break;
+            }
+          }
+          else if (string.CompareOrdinal(canvas1.Name, name) == 0)
+          {
+            canvas2 = canvas1;
+            break;
+          }
+        }
+      }
+      return canvas2;
+    }
+
+    public void Draw(ImGearARTPolygon mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new PolygonRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTPolyline mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new PolylineRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTLine mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new LineVisualBuilder(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTEllipse mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new EllipseArtBinding(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTRuler mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new RulerRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTPolyRuler mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new PolyRulerRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTProtractor mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new ProtractorRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTPoint mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new PointRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTCurve mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new CurvePointConverter(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    public void Draw(ImGearARTCustomMark mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      ImGearARTCustomPresentationController customController = ImGearARTCustomPresentationController.GetCustomController(mark.UserType);
+      if (customController == null)
+        return;
+      customController.Render(mark, view, placement);
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTLine mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new LineHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTText mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      if (this.measureTextBlock == null)
+        this.measureTextBlock = new TextBlock();
+      if (view.Ⴜ() && mark.Callout != null)
+      {
+        ImGearPoint imGearPoint = new ImGearPoint((int) point.X, (int) point.Y);
+        IImGearPoint calloutPoint = (IImGearPoint) new ImGearPoint(mark.Callout.X + ((ImGearARTMark) mark).Bounds.Left, mark.Callout.Y + ((ImGearARTMark) mark).Bounds.Top);
+        IImGearPoint devicePoint = placement.Ⴍ(calloutPoint);
+        if (this.CreateHandleBounds(devicePoint).Contains((IImGearPoint) imGearPoint))
+          return ImGearARTMarkHitTest.Handle;
+      }
+      ImGearARTMarkHitTest gearArtMarkHitTest = ImGearARTMarkHitTest.Inside;
+      lock (this.measureTextBlock)
+        gearArtMarkHitTest = new CalloutMarkHitTester(point, mark, this.measureTextBlock, view, placement).HitTest();
+      if (!checkHandles)
+      {
+        if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        {
+          IImGearDoublePoint imagePoint = placement.Ⴅ((IImGearDoublePoint) point);
+          ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
+          gearArtMarkHitTest = ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+        }
+      }
+      else if (view.Ⴜ() && gearArtMarkHitTest != ImGearARTMarkHitTest.Handle)
+        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTEllipse mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new EllipseHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!view.Ⴜ() || gearArtMarkHitTest != ImGearARTMarkHitTest.Inside)
+        return gearArtMarkHitTest;
+      if (!checkHandles)
+      {
+        IImGearDoublePoint imagePoint = placement.Ⴅ((IImGearDoublePoint) point);
+        ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
+        return ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+      }
+      return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTPolygon mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new PolygonHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestHandles(mark.Points, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTPolyline mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new PolylineHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestHandles(mark.Points, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTRectangle mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new RectangleHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTRuler mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new RulerHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTPolyRuler mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new PolyRulerHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestHandles(mark.Points, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTProtractor mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new ProtractorHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTPoint mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new PointMarkHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTCurve mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTMarkHitTest gearArtMarkHitTest = new CurveHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
+      if (!checkHandles)
+        return gearArtMarkHitTest;
+      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        return this.HitTestHandles(mark.Points, point, placement);
+      return gearArtMarkHitTest;
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTMark mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      return this.HitTestBoundsHandles(mark.Bounds, point, placement);
+    }
+
+    private ImGearARTMarkHitTest HitTestHandles(ImGearPoint[] handlePoints, ImGearDoublePoint point, Drawing2.ArtPlacement placement)
+    {
+      foreach (ImGearPoint imGearPoint in handlePoints)
+      {
+        IImGearDoublePoint imGearDoublePoint = placement.Ⴅ((IImGearDoublePoint) point);
+        ImGearPoint imagePoint = new ImGearPoint((int) imGearDoublePoint.X, (int) imGearDoublePoint.Y);
+        int halfSize = (int) System.Math.Round(placement.Ⴅ((double) this.handleSize / 2.0));
+        int size = halfSize * 2;
+        ImGearRectangle imGearRectangle = new ImGearRectangle(imGearPoint.X - halfSize, imGearPoint.Y - halfSize, size, size);
+        if (imGearRectangle.Contains((IImGearPoint) imagePoint))
+          return ImGearARTMarkHitTest.Handle;
+      }
+      return ImGearARTMarkHitTest.Inside;
+    }
+
+    private ImGearARTMarkHitTest HitTestEndpointHandles(ImGearPoint startPoint, ImGearPoint endPoint, ImGearDoublePoint point, Drawing2.ArtPlacement placement)
+    {
+      return this.HitTestHandles(new ImGearPoint[2]
+      {
+        startPoint,
+        endPoint
+      }, point, placement);
+    }
+
+    private ImGearARTMarkHitTest HitTestBoundsHandles(ImGearRectangle bounds, ImGearDoublePoint point, Drawing2.ArtPlacement placement)
+    {
+      int num1 = (int) System.Math.Round((double) bounds.Left + (double) (bounds.Width / 2));
+      int num2 = (int) System.Math.Round((double) bounds.Top + (double) (bounds.Height / 2));
+      return this.HitTestHandles(new ImGearPoint[8]
+      {
+        new ImGearPoint(bounds.Left, bounds.Top),
+        new ImGearPoint(num1, bounds.Top),
+        new ImGearPoint(bounds.Right, bounds.Top),
+        new ImGearPoint(bounds.Right, num2),
+        new ImGearPoint(bounds.Right, bounds.Bottom),
+        new ImGearPoint(num1, bounds.Bottom),
+        new ImGearPoint(bounds.Left, bounds.Bottom),
+        new ImGearPoint(bounds.Left, num2)
+      }, point, placement);
+    }
+
+    public ImGearARTMarkHitTest HitTest(ImGearARTCustomMark mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
+    {
+      ImGearARTCustomPresentationController customController = ImGearARTCustomPresentationController.GetCustomController(mark.UserType);
+      if (customController != null)
+        return customController.ProbeHitTest(mark, view, placement, point);
+      return ImGearARTMarkHitTest.Inside;
+    }
+
+    private static void BringCanvasToFront(Canvas parent, string name)
+    {
+      Canvas canvas = (Canvas) null;
+      foreach (UIElement child in parent.Children)
+      {
+        if (child.GetType() == typeof (Canvas))
+        {
+          canvas = (Canvas) child;
+          if (name == null || string.CompareOrdinal(canvas.Name, name) == 0)
+          {
+            parent.Children.Remove(child);
+            parent.Children.Add(child);
+            break;
+          }
+        }
+      }
+    }
+
+    private class GridOverlay
+    {
+      private Canvas canvas;
+      private Drawing2.ArtPlacement placement;
+      private CalloutView view;
+      private IImGearRectangle labelBounds;
+      private IImGearRectangle bounds;
+      private ImGearOrientationModes orientation;
+      private double spacing;
+      private System.Windows.Media.Color lineColor;
+
+      public void Render()
+      {
+        this.DrawHatchLines();
+        this.DrawLabel();
+      }
+
+      private void DrawHatchLines()
+      {
+        List<KeyValuePair<System.Windows.Point, System.Windows.Point>> pairList = new List<KeyValuePair<System.Windows.Point, System.Windows.Point>>();
+        double left = this.bounds.Left;
+        double top = this.bounds.Top;
+        double right = this.bounds.Right;
+        double bottom = this.bounds.Bottom;
+        double width = this.bounds.Width;
+        double height = this.bounds.Height;
+        double num1 = top - width;
+        double num2 = bottom;
+        while (num1 < num2)
+        {
+          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, num1), new System.Windows.Point(right, num1 + width));
+          pairList.Add(keyValuePair);
+          num1 += this.spacing;
+        }
+        double num3 = top;
+        double num4 = bottom + width;
+        while (num3 < num4)
+        {
+          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, num3), new System.Windows.Point(right, num3 - width));
+          pairList.Add(keyValuePair);
+          num3 += this.spacing;
+        }
+        RectangleGeometry rectangleGeometry = new RectangleGeometry();
+        rectangleGeometry.Rect = new Rect(left, top, width, height);
+        foreach (KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair1 in pairList)
+        {
+          Line line = new Line();
+          line.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(this.lineColor);
+          line.StrokeThickness = 1.0;
+          line.X1 = keyValuePair1.Key.X;
+          line.Y1 = keyValuePair1.Key.Y;
+          line.X2 = keyValuePair1.Value.X;
+          line.Y2 = keyValuePair1.Value.Y;
+          line.Clip = (System.Windows.Media.Geometry) new RectangleGeometry()
+          {
+            Rect = new Rect(left, top, width, height)
+          };
+          this.canvas.Children.Add((UIElement) line);
+        }
+      }
+
+      private void DrawLabel()
+      {
+        new ArtTextView(new ImGearARTText(this.labelBounds, TertiaryStringTable.GetTertiaryString(1292982930), (IImGearRGBQuad) new ImGearRGBQuad(200)){FontDisablePPM = true, FontName = SecondaryStringTable.GetSecondaryString(1292982931), FontSize = 16f, AlignmentH = ImGearAlignmentHModes.Center, AlignmentV = ImGearAlignmentVModes.Bottom, Orientation = this.orientation}, (NamedCanvasFinder) this.view, this.placement).ႤႤႳ();
+      }
+    }
+  }
+}

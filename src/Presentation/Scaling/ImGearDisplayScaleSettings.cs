@@ -1,0 +1,8 @@
+namespace ImageGear.Display
+{
+    public abstract class ImGearDisplayScaleSettings
+    {
+
+        protected ImGearDisplayScaleSettings() { }
+    }
+}

@@ -1,0 +1,109 @@
+namespace HitTesting
+{
+    using ImageGear.ART;
+    using ImageGear.Core;
+    using System;
+    using System.Collections.Generic;
+    using System.Windows;
+
+    internal class RulerRenderer : Drawing.Rendering.MarkOverlay<ImGearARTRuler, object>
+    {
+        public RulerRenderer(ImGearARTRuler ruler, Mark mark, Drawing2.ArtPlacement placement) : base(ruler, mark, placement)
+        {
+        }
+
+        public static ImGearPoint[][] ComputeTickPoints(ImGearARTRuler ruler, Drawing2.ArtPlacement placement)
+        {
+            ImGearPoint[][] result = new ImGearPoint[3][];
+            ImGearPoint start = ruler.StartPoint;
+            ImGearPoint end = ruler.EndPoint;
+            double startLength = placement.Ⴅ((double) ruler.StartLineLength);
+            double endLength = placement.Ⴅ((double) ruler.EndLineLength);
+            ImGearPoint[] line = new ImGearPoint[] { start, end };
+            result[0] = line;
+            double[] startVector = new double[] { start.X, start.Y };
+            double[] endVector = new double[] { end.X, end.Y };
+            double[] direction = Drawing.Geometry.ShapeHelpers.VectorMath.SolveRoots(Drawing.Geometry.ShapeHelpers.VectorMath.Subtract(endVector, startVector));
+            double[] opposite = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, -1.0);
+            double[] forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, startLength / 2.0);
+            double[] backwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(opposite, startLength / 2.0);
+            ImGearPoint[] startTick = new ImGearPoint[] { Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(startVector, forwardOffset)), Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(startVector, backwardOffset)) };
+            result[1] = startTick;
+            forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, endLength / 2.0);
+            backwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(opposite, endLength / 2.0);
+            ImGearPoint[] endTick = new ImGearPoint[] { Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(endVector, forwardOffset)), Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(endVector, backwardOffset)) };
+            result[2] = endTick;
+            return result;
+        }
+
+        public static ImGearARTText CreateLabel(ImGearARTRuler ruler, Drawing2.ArtPlacement placement)
+        {
+            string text = RulerRenderer.FormatLength(ruler);
+            ImGearARTText label = new ImGearARTText(new ImGearRectangle(0, 0, 0, 0), text, ruler.Color, default(ImGearARTTextType), ruler.Opacity, null, null, false, 0, ruler.FontName, ruler.FontSize, ruler.FontStyleART, null, null);
+            Size size = ArtTextView.MeasureText(label, placement);
+            double width = placement.Ⴅ(size.Width);
+            double height = placement.Ⴅ(size.Height);
+            IImGearPoint position = RulerRenderer.GetLabelPosition(ruler, placement);
+            switch (placement.Ⴅ())
+            {
+                case ImGearOrientationModes.LeftTop:
+                case ImGearOrientationModes.RightTop:
+                case ImGearOrientationModes.RightBottom:
+                case ImGearOrientationModes.LeftBottom:
+                {
+                    double swap = width;
+                    width = height;
+                    height = swap;
+                }
+                    break;
+            }
+            label.X = position.X;
+            label.Y = position.Y;
+            label.Width = ((int) width) + 1;
+            label.Height = ((int) height) + 1;
+            return label;
+        }
+
+        protected override object BuildElements(IList<UIElement> elements)
+        {
+            this.ႤႠႠ(elements);
+            this.ႤႠႭ(elements);
+            return null;
+        }
+
+        private static IImGearPoint GetLabelPosition(ImGearARTRuler ruler, Drawing2.ArtPlacement placement)
+        {
+            ImGearPoint position = new ImGearPoint();
+            position.Y = Math.Max(ruler.StartPoint.Y, ruler.EndPoint.Y);
+            if ((ruler.StartPoint.X > ruler.EndPoint.X) == (ruler.StartPoint.Y > ruler.EndPoint.Y))
+            {
+                position.X = Math.Max(ruler.StartPoint.X, ruler.EndPoint.X);
+            }
+            else
+            {
+                position.X = Math.Min(ruler.StartPoint.X, ruler.EndPoint.X);
+            }
+            position.Y += 5;
+            position.X += 5;
+            return position;
+        }
+
+        private static string FormatLength(ImGearARTRuler ruler)
+        {
+            double dx = ((double) Math.Abs((int) (ruler.StartPoint.X - ruler.EndPoint.X))) * ruler.AspectNumeratorX;
+            dx /= (double) ruler.AspectDenominatorX;
+            double dy = ((double) Math.Abs((int) (ruler.StartPoint.Y - ruler.EndPoint.Y))) * ruler.AspectNumeratorY;
+            dy /= (double) ruler.AspectDenominatorY;
+            double length = Math.Sqrt((dx * dx) + (dy * dy));
+            string format = CalloutHitTesting.PrimaryStringTable.GetPrimaryString(1292982932);
+            for (int digits = Math.Min(ruler.Precision, 10); digits >= 0 && digits-- > 0; format = format + CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982938))
+            {
+            }
+            string value = length.ToString(format);
+            string labelText = ruler.Label;
+            labelText = labelText.Replace(CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982939), CalloutHitTesting.PrimaryStringTable.GetPrimaryString(1292982937));
+            labelText = labelText.Replace(CalloutHitTesting.SecondaryStringTable.GetSecondaryString(1292982933), CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982936));
+            return string.Format(CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982937), value, labelText);
+        }
+    }
+}

@@ -1,0 +1,241 @@
+using System;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Controls;
+using System.IO;
+
+using ImageGear.Display;
+using ImageGear.Core;
+
+namespace Drawing.Rendering
+{
+    class PageCanvasView : PageRenderSurface
+    {
+        public PageCanvasView(IImGearScrollableView view, Canvas canvas)
+        { 
+            this.canvas = canvas;
+            scrollableView = view;
+        }
+
+        private static ImGearRectangle GetClientArea(IImGearScrollableView view, Canvas canvas)
+        {
+            ImGearRectangle area = new ImGearRectangle();
+
+            if (view != null)
+            {
+                ImGearRectangle client = view.ClientRectangle;
+                area.Right = client.Width - 1;
+                ImGearRectangle clientBounds = view.ClientRectangle;
+                area.Bottom = clientBounds.Height - 1;
+            }
+            else if (canvas != null && (canvas.Width > 0) && (canvas.Height > 0))
+            {
+                area.Right = (Int32)(canvas.Width - 1);
+                area.Bottom = (Int32)(canvas.Height - 1);
+            }
+
+            return area;
+        }
+         
+
+        private Canvas canvas;
+        private IImGearScrollableView scrollableView;
+          
+
+        public override BitmapImage LoadBitmap(Byte[] data, ImGearTransparency transparency)
+        {
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.CreateOptions = BitmapCreateOptions.None;
+
+            InitializeBitmap(bitmap, new MemoryStream(data), transparency);
+            return bitmap;
+        }
+        public override BitmapImage RenderPage(ImGearPage page)
+        {
+            BitmapImage bitmap = new BitmapImage();
+            InitializeBitmapFromPage(bitmap, page); 
+            return bitmap;
+        }
+
+        public override ImGearRectangle Area { get { return GetClientArea(scrollableView, canvas); } }
+          
+        public override void DrawBitmap(BitmapSource bitmap, Transform transform, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle clipRectangle, String name)
+        {
+            if (canvas == null)
+                return;
+
+            Canvas target;
+            Image image;
+
+            if (name == null)
+                target = canvas;
+            else
+            {
+                target = FindCanvas(name);
+                if (target == null)
+                {
+                    target = new Canvas();
+                    target.Name = name;
+                    canvas.Children.Add(target);
+                }
+            }
+
+            this.RemoveUnnamedElements(target);
+
+            image = FindImage(target);
+            if (image == null)
+            {
+                image = new Image();
+                target.Children.Add(image);
+            }
+
+            image.Source = bitmap;
+            image.RenderTransform = transform;
+
+            if (scaleSettings is ImGearWpfDisplayScaleSettings)
+                image.Stretch = Stretch.Uniform;
+
+            RectangleGeometry clip = new RectangleGeometry();
+            clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+            target.Clip = clip;
+
+            image.Width = bitmap.PixelWidth;
+            image.Height = bitmap.PixelHeight;
+        }
+        public override void DrawElement(UIElement element, Transform transform, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle clipRectangle, String name)
+        {
+            if (canvas == null)
+                return;
+
+            Canvas target = canvas;
+            element.RenderTransform = transform;
+
+            if (target.Children != null && target.Children.Count > 0)
+            {
+                target.Children.RemoveAt(0);
+                for (Int32 index = target.Children.Count - 1; index >= 0; index--)
+                {
+                    if (!(target.Children[index] is Image))
+                        continue;
+                    target.Children.RemoveAt(index);
+                }
+            }
+
+            target.Children.Insert(0, element);
+            RectangleGeometry clip = new RectangleGeometry();
+            clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+            target.Clip = clip;
+        }
+        public override void ApplyTransform(Transform transform, ImGearRectangle clipRectangle, String name)
+        {
+            if (canvas == null)
+                return;
+
+            Canvas target = null;
+            if (name != null)
+                target = FindCanvas(name);
+            else
+                target = canvas;
+
+            if (target != null)
+            {
+                Image image = FindImage(target);
+                if (image != null)
+                {
+                    image.RenderTransform = transform;
+                    RectangleGeometry clip = new RectangleGeometry();
+                    clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+                    target.Clip = clip;
+                }
+            }
+        }
+
+        public Canvas PageUnit { get { return canvas; } }
+
+        public override void BeginRender()
+        {
+            if (canvas == null)
+                return;
+
+            for (Int32 index = 0; index < canvas.Children.Count; index++)
+            {
+                if (canvas.Children[index] is Canvas && !String.IsNullOrEmpty((canvas.Children[index] as Canvas).Name))
+                    continue;
+                canvas.Children.RemoveAt(index);
+                index--;
+            }
+
+            if (scrollableView == null)
+                canvas.Clip = null;
+            else
+            {
+                RectangleGeometry clip = new RectangleGeometry();
+                ImGearRectangle client = scrollableView.ClientRectangle;
+                clip.Rect = new Rect((double)client.Left, (double)client.Top, (double)client.Width, (double)client.Height);
+                canvas.Clip = clip;
+            }
+        }
+        public override void EndRender()
+        {
+            if (canvas == null)
+                return;
+
+            for (Int32 index = 0; index < canvas.Children.Count; index++)
+            {
+                if (!(canvas.Children[index] is Canvas))
+                    continue;
+                canvas.Children.RemoveAt(index);
+                index--;
+            }
+        }
+
+        private Canvas FindCanvas(String name)
+        {
+            Canvas candidate = null;
+            Canvas found = null;
+            foreach (UIElement child in canvas.Children)
+                if (child.GetType() == typeof(Canvas))
+                {
+                    candidate = child as Canvas;
+
+                    if (name == null)
+                    {
+                        if (!(candidate.Children[0] is Image))
+                            continue;
+                        found = candidate;
+                        break;
+                    }
+                    else
+                        if (String.CompareOrdinal(candidate.Name, name) == 0)
+                        {
+                            found = candidate;
+                            break;
+                        }
+                }
+            return found;
+        }
+        private static Image FindImage(Canvas container)
+        {
+            Image found = null;
+            foreach (UIElement child in container.Children)
+                if (child.GetType() == typeof(Image))
+                {
+                    found = child as Image;
+                    break;
+                }
+            return found;
+        }
+ 
+        private void RemoveUnnamedElements(Canvas container)
+        {
+            for (Int32 index = container.Children.Count - 1; index > -1; index--)
+            {
+                UIElement child = container.Children[index];
+                if (!(child is Image) && (child is FrameworkElement))
+                    if (string.IsNullOrEmpty((child as FrameworkElement).Name))
+                        container.Children.RemoveAt(index);
+            }
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using ImageGear.Core;
+using ImageGear.Display;
+using ImageGear.ART;
+using System.Windows.Media.Imaging;
+using System.Windows;
+using System.Windows.Media;
+using IGCore = ImageGear.Core;
+using IGDisplay = ImageGear.Display;
+namespace Drawing.Rendering
+{
+    internal class BitmapPageRenderer : PageRenderSurface
+    {
+        // private instance variable
+        private BitmapImage m_ImageRepressention;
+
+        public BitmapPageRenderer(ImGearRectangle rect, BitmapImage imageRep)
+            : base(rect)
+        {
+            m_ImageRepressention = imageRep;
+        }
+        public override BitmapImage LoadBitmap(Byte[] fileArr, ImGearTransparency transparency)
+        {
+            if (m_ImageRepressention != null)
+            {
+                MemoryStream stream = new MemoryStream(fileArr);
+                InitializeBitmap(m_ImageRepressention, stream, transparency);
+                return m_ImageRepressention;
+            }
+            else
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Renders the specified andApp page onto the existing m_ImageRepressention
+        /// </summary>
+        /// <returns>Rendered media bitmap source</returns>
+        public override BitmapImage RenderPage(ImGearPage andApp)
+        {
+            if (m_ImageRepressention != null)
+            {
+                InitializeBitmapFromPage(m_ImageRepressention, andApp);
+                return m_ImageRepressention;
+            }
+            else
+                return null;
+        }
+        public override void DrawBitmap(BitmapSource source, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle mrect, string strTicket)
+        { }
+        public override void DrawElement(UIElement ui, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle mrect, string strTicket)
+        {
+            Point pts0 = transformMatrix.Transform(new Point(0, 0));
+            Point pts1 = transformMatrix.Transform(new Point(ui.RenderSize.Width, ui.RenderSize.Height));
+            double w1 = Math.Abs(pts1.X - pts0.X);
+            double h1 = Math.Abs(pts1.Y - pts0.Y);
+            if (Math.Round(ui.RenderSize.Width / ui.RenderSize.Height,2) != Math.Round(w1 / h1,2))
+            {
+                double x = w1;
+                w1 = h1;
+                h1 = x;
+            }
+            Transform itransform = new ScaleTransform(w1 / ui.RenderSize.Width, h1 / ui.RenderSize.Height);
+            ui.RenderTransform = itransform;
+            ui.Measure(new System.Windows.Size(ui.RenderSize.Width, ui.RenderSize.Height));
+            ui.Arrange(new Rect(0, 0, ui.RenderSize.Width, ui.RenderSize.Height));
+            BitmapSurface surface = new BitmapSurface((int)w1, (int)h1);
+            surface.RenderElement(ui, null);
+            BmpBitmapEncoder memorystrem = new System.Windows.Media.Imaging.BmpBitmapEncoder();
+            MemoryStream stream = new MemoryStream();
+            memorystrem.Frames.Add(BitmapFrame.Create(surface.Bitmap));
+            memorystrem.Save(stream);
+            stream.Seek(0, System.IO.SeekOrigin.Begin);
+            InitializeBitmap(m_ImageRepressention, stream, null);
+        }
+        public override void ApplyTransform(Transform transformMatrix, ImGearRectangle mrect, string strTicket)
+        { }
+    }
+}

@@ -1,0 +1,25 @@
+using ImageGear.Core;
+using System.Windows;
+using System.Windows.Media;
+using IGDisplay = ImageGear.Display;
+namespace Drawing.Rendering
+{
+    internal class ScaledElementView : ElementViewBase
+    {
+        private UIElement m_UiElement;
+        private IGDisplay.ImGearDisplayScaleSettings m_ScaleSetting;
+        public ScaledElementView(ElementContext node, ImGearRectangle pageRect, ImGearOrientationModes mode)
+            : base(node, pageRect, mode)
+        { }
+        public UIElement Element
+        {
+            get { return m_UiElement; }
+            set { m_UiElement = value; }
+        }
+        public IGDisplay.ImGearDisplayScaleSettings ScaleSetting
+        {
+            get { return m_ScaleSetting; }
+            set { m_ScaleSetting = value; }
+        }
+    }
+}
