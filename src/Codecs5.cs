@@ -64,10 +64,10 @@ namespace Drawing.Rendering
 
             double width, height;
 
-            if (orientation == ImGearOrientationModes.LeftTop ||
-                orientation == ImGearOrientationModes.RightTop ||
-                orientation == ImGearOrientationModes.RightBottom ||
-                orientation == ImGearOrientationModes.LeftBottom)
+            if (orientation == ImGearOrientationModes.LEFT_TOP ||
+                orientation == ImGearOrientationModes.RIGHT_TOP ||
+                orientation == ImGearOrientationModes.RIGHT_BOTTOM ||
+                orientation == ImGearOrientationModes.LEFT_BOTTOM)
             {
                 width = displayRectangle.Height;
                 height = displayRectangle.Width;
@@ -98,33 +98,33 @@ namespace Drawing.Rendering
             centering.Y = -height / 2;
             group.Children.Add(centering);
 
-            if (orientation == ImGearOrientationModes.TopRight)
+            if (orientation == ImGearOrientationModes.TOP_RIGHT)
             {
                 flip.ScaleX = -flip.ScaleX;
             }
-            else if (orientation == ImGearOrientationModes.BottomRight)
+            else if (orientation == ImGearOrientationModes.BOTTOM_RIGHT)
             {
                 rotation.Angle = 180;
             }
-            else if (orientation == ImGearOrientationModes.BottomLeft)
+            else if (orientation == ImGearOrientationModes.BOTTOM_LEFT)
             {
                 flip.ScaleY = -flip.ScaleY;
             }
-            else if (orientation == ImGearOrientationModes.LeftTop)
+            else if (orientation == ImGearOrientationModes.LEFT_TOP)
             {
                 flip.ScaleX = -flip.ScaleX;
                 rotation.Angle = -90;
             }
-            else if (orientation == ImGearOrientationModes.RightTop)
+            else if (orientation == ImGearOrientationModes.RIGHT_TOP)
             {
                 rotation.Angle = 90;
             }
-            else if (orientation == ImGearOrientationModes.RightBottom)
+            else if (orientation == ImGearOrientationModes.RIGHT_BOTTOM)
             {
                 flip.ScaleX = -flip.ScaleX;
                 rotation.Angle = 90;
             }
-            else if (orientation == ImGearOrientationModes.LeftBottom)
+            else if (orientation == ImGearOrientationModes.LEFT_BOTTOM)
             {
                 rotation.Angle = -90;
             }
@@ -168,7 +168,7 @@ namespace Drawing.Rendering
             return null;
         }
 
-        public virtual ImGearRectangle Area
+        public override ImGearRectangle Area
         {
             get { return area; }
         }

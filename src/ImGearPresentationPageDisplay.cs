@@ -659,10 +659,10 @@ namespace ImageGear.Display
         {
             switch (orientation)
             {
-                case ImGearOrientationModes.Normal:
-                case ImGearOrientationModes.Rotate180:
-                case ImGearOrientationModes.FlipHorizontal:
-                case ImGearOrientationModes.FlipVertical:
+                case ImGearOrientationModes.TOP_LEFT:
+                case ImGearOrientationModes.BOTTOM_RIGHT:
+                case ImGearOrientationModes.TOP_RIGHT:
+                case ImGearOrientationModes.BOTTOM_LEFT:
                     newWidth = imWidth;
                     newHeight = imHeight;
                     break;

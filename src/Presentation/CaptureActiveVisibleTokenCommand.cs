@@ -1,5 +1,6 @@
 using System;
 using Drawing.Geometry;
+using Drawing2;
 
 namespace Drawing.Rendering
 {
@@ -20,7 +21,7 @@ namespace Drawing.Rendering
 
         public ImageGear.ART.ImGearARTMarkHitTest HitTest()
         {
-            System.Windows.Point hitPoint = ShapeHelpers.ToWindowsPoint(this.placement.TransformPoint(this.point));
+            System.Windows.Point hitPoint = ShapeHelpers.ToWindowsPoint(this.placement.ToImage(this.point));
             int X = this.ellipse.X;
             int Y = this.ellipse.Y;
             int Width = this.ellipse.X + this.ellipse.Width;

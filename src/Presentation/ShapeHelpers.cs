@@ -295,6 +295,31 @@ namespace Drawing.Geometry
                 }
             }
 
+            public HandleState(Point anchor, Point[] polyline, int width)
+            {
+                this.m_Anchor = anchor;
+                this.m_ArrayAnchor = polyline;
+                this.m_RenderingMode = width;
+            }
+
+            /// <summary>
+            /// Whether the anchor lies on the polyline, within its width.
+            /// </summary>
+            public bool IsHit()
+            {
+                int count = (this.m_ArrayAnchor == null) ? 0 : this.m_ArrayAnchor.Length;
+                for (int i = 0; i < Math.Min(count, Math.Max(1, count - 1)); i++)
+                {
+                    SegmentState segment = new SegmentState(this.m_Anchor, new Point[] { this.m_ArrayAnchor[i], this.m_ArrayAnchor[Math.Min(i + 1, count - 1)] }, this.m_RenderingMode);
+                    segment.Index = i;
+                    if (segment.IsHit())
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+
             private Point m_Anchor;
 
             private Point[] m_ArrayAnchor;
@@ -471,6 +496,35 @@ namespace Drawing.Geometry
             }
 
             private const double Factor = 2.0;
+
+            /// <summary>
+            /// The region of a segment drawn with the given width, widened by Factor on every side.
+            /// </summary>
+            public SegmentState(Point position, Point[] segment, int width)
+            {
+                this.m_Position = position;
+                this.m_Points = segment;
+                Vector along = segment[1] - segment[0];
+                if (along.Length == 0.0)
+                {
+                    along = new Vector(1.0, 0.0);
+                }
+                along.Normalize();
+                along *= width / 2.0 + Factor;
+                Vector across = new Vector(-along.Y, along.X);
+                this.m_Region = new ShapeRegion(position, new Point[]
+                {
+                    segment[0] - along + across,
+                    segment[1] + along + across,
+                    segment[1] + along - across,
+                    segment[0] - along - across
+                });
+            }
+
+            public bool IsHit()
+            {
+                return this.m_Region.Contains();
+            }
 
             private Point m_Position;
 
@@ -834,6 +888,36 @@ namespace Drawing.Geometry
                 {
                     this.m_ContainingAnchors = value;
                 }
+            }
+
+            public ShapeRegion(Point origin, Point[] polygon)
+            {
+                this.m_Origin = origin;
+                this.m_ContainingAnchors = polygon;
+            }
+
+            /// <summary>
+            /// Whether the origin lies inside the polygon or on its outline.
+            /// </summary>
+            public bool Contains()
+            {
+                Point[] points = this.m_ContainingAnchors;
+                Point origin = this.m_Origin;
+                bool inside = false;
+                for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
+                {
+                    Vector edge = points[i] - points[j];
+                    Vector offset = origin - points[j];
+                    if (Math.Abs(Vector.CrossProduct(edge, offset)) < 1E-06 && offset * edge >= 0.0 && offset.LengthSquared <= edge.LengthSquared)
+                    {
+                        return true;
+                    }
+                    if ((points[i].Y > origin.Y) != (points[j].Y > origin.Y) && origin.X < points[j].X + (origin.Y - points[j].Y) * edge.X / edge.Y)
+                    {
+                        inside = !inside;
+                    }
+                }
+                return inside;
             }
 
             private Point m_Origin;

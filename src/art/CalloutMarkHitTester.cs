@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ImageGear.Core;
 using ImageGear.ART;
+using Drawing;
 using Drawing.Geometry;
 using HitTesting;
 
@@ -27,7 +28,7 @@ namespace CalloutHitTesting
 
         public ImGearARTMarkHitTest HitTest()
         {
-            IImGearDoublePoint placed = placement.Ⴅ(position);
+            IImGearDoublePoint placed = placement.ToImage(position);
             IImGearPoint point = new ImGearPoint((int)placed.X, (int)placed.Y);
 
             if (text.Opacity == 0)
@@ -37,18 +38,18 @@ namespace CalloutHitTesting
                 textBlock.Width = double.NaN;
                 textBlock.Height = double.NaN;
                 ArtTextView.ArrangeTextElement(textBlock, textBlock, text, placement);
-                ImGearOrientation orientation = ImGearOrientation.ႠႰ(placement.Ⴍ(), text.Orientation);
+                ImGearOrientation orientation = ImGearOrientation.ႠႰ(placement.GetOrientation(), text.Orientation);
                 IImGearRectangle textRect = null;
                 int width = (int)textBlock.Width + 1;
                 int height = (int)textBlock.Height + 1;
-                placement.Ⴍ(text.Bounds);
+                placement.ToDevice(text.Bounds);
 
                 bool swapSides;
-                if (ArtTextView.IsRotatedOrientation(placement.Ⴍ()) && ArtTextView.IsRotatedOrientation(text.Orientation))
+                if (ArtTextView.IsRotatedOrientation(placement.GetOrientation()) && ArtTextView.IsRotatedOrientation(text.Orientation))
                 {
                     swapSides = false;
                 }
-                else if (ArtTextView.IsRotatedOrientation(placement.Ⴍ()))
+                else if (ArtTextView.IsRotatedOrientation(placement.GetOrientation()))
                 {
                     swapSides = true;
                 }
@@ -112,7 +113,7 @@ namespace CalloutHitTesting
                     new Point(text.Bounds.Left, text.Bounds.Top)
                 };
                 ShapeHelpers.HandleState borderTest = new ShapeHelpers.HandleState(new Point(point.X, point.Y), outline, text.Width);
-                if (borderTest.ႤႤႳ())
+                if (borderTest.IsHit())
                 {
                     return ImGearARTMarkHitTest.OnBorder;
                 }
@@ -145,7 +146,7 @@ namespace CalloutHitTesting
                     return ImGearARTMarkHitTest.Outside;
                 }
                 ShapeHelpers.SegmentState segment = new ShapeHelpers.SegmentState(new Point(point.X, point.Y), new Point[] { handles[0], tip }, lineWidth);
-                if (segment.ႤႤႳ())
+                if (segment.IsHit())
                 {
                     return ImGearARTMarkHitTest.Inside;
                 }
@@ -158,7 +159,7 @@ namespace CalloutHitTesting
             }
 
             ShapeHelpers.ShapeRegion region = new ShapeHelpers.ShapeRegion(new Point(point.X, point.Y), new Point[] { handles[1], tip, handles[2] });
-            if (region.ႤႤႷ())
+            if (region.Contains())
             {
                 return ImGearARTMarkHitTest.Inside;
             }
@@ -184,7 +185,7 @@ namespace CalloutHitTesting
             Point hitPoint = new Point(point.X, point.Y);
             Point[] wedgePoints = new Point[] { handles[1], tip, handles[2] };
             ShapeHelpers.HandleState edgeTest = new ShapeHelpers.HandleState(hitPoint, wedgePoints, (text.Callout.Line == null) ? text.Width : text.Callout.Line.Width);
-            if (edgeTest.ႤႤႳ())
+            if (edgeTest.IsHit())
             {
                 return ImGearARTMarkHitTest.OnBorder;
             }

@@ -37,17 +37,17 @@ namespace CalloutHitTesting
             string s;
             switch (index)
             {
-                case 0: s = ""; break;
-                case 1: s = ""; break;
-                case 2: s = ""; break;
-                case 3: s = ""; break;
+                case 0: s = "\u0588\u018E\u0098\u0740"; break;
+                case 1: s = "\u01AB\u00B6\u0766\u0586\u046B\u0110୑\u05AB\u019F\u0093\u0744\u05B0\u0475\u0131ୌ\u05AC\u0186\u0091\u0742\u05BA"; break;
+                case 2: s = "\u011B୊\u05B1\u018A\u0091\u0751\u05A8\u0452\u013Dୗ\u05B6"; break;
+                case 3: s = "୿\u05B9\u0182\u0092\u0744"; break;
                 case 4: s = ""; break;
-                case 5: s = "ശࣕ\u0de2"; break;
-                case 6: s = "௦H"; break;
-                case 7: s = "\u001Dલഇ࠰"; break;
-                case 8: s = ""; break;
+                case 5: s = "\u046A\u0101୬"; break;
+                case 6: s = "\u00CF\u070B"; break;
+                case 7: s = "\u075E\u05F9\u045B\u01E4"; break;
+                case 8: s = "\u05A3\u01DF\u0082\u0705\u05B2\u0417\u0129"; break;
                 case 9: s = ""; break;
-                case 10: s = "࣎"; break;
+                case 10: s = "\u011A"; break;
                 case 11: s = ""; break;
                 case 12: s = ""; break;
                 default: s = null; break;

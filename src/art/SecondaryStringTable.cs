@@ -38,17 +38,17 @@ namespace CalloutHitTesting
             switch (index)
             {
                 case 0: s = ""; break;
-                case 1: s = ""; break;
-                case 2: s = ""; break;
-                case 3: s = ""; break;
-                case 4: s = ""; break;
+                case 1: s = "\u01AE\u008D\u074C\u05A8\u044A"; break;
+                case 2: s = "\u0115୪\u058C\u01BF\u009E\u0742\u05AC"; break;
+                case 3: s = "୻\u05B0\u018E\u0091\u074B\u05AC\u044A\u0127"; break;
+                case 4: s = "\u058B\u0454\u013Dୟ\u05B0\u019B\u0091\u0740\u05BA\u0455"; break;
                 case 5: s = ""; break;
-                case 6: s = "௦"; break;
-                case 7: s = "Fઢ"; break;
+                case 6: s = "\u00CF"; break;
+                case 7: s = "\u0705\u05E9"; break;
                 case 8: s = ""; break;
-                case 9: s = "ୃ௶>ઢേࢠ"; break;
+                case 9: s = "\u0194\u00DF\u077D\u05E9\u041B\u0174"; break;
                 case 10: s = ""; break;
-                case 11: s = "ඖڄ"; break;
+                case 11: s = "ଘ\u05A5"; break;
                 default: s = null; break;
             }
 

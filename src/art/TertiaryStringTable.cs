@@ -37,18 +37,18 @@ namespace CalloutHitTesting
             string s;
             switch (index)
             {
-                case 0: s = "ڷୗ௶/૯ഛࣧී"; break;
-                case 1: s = "୴ஃ2"; break;
-                case 2: s = ""; break;
-                case 3: s = "෦ژୟள"; break;
+                case 0: s = "\u0596\u0180\u00DF\u076C\u05A4\u0447\u0133ଢ଼"; break;
+                case 1: s = "\u01A3\u00AA\u0771"; break;
+                case 2: s = "\u0117ୗ\u05B6\u019B\u008D\u0744\u05BA\u0452"; break;
+                case 3: s = "୨\u05B9\u0188\u009A"; break;
                 case 4: s = ""; break;
                 case 5: s = ""; break;
-                case 6: s = "\u0B91\u0007૯ഗ࣡"; break;
-                case 7: s = ""; break;
-                case 8: s = "ۉ"; break;
-                case 9: s = "ଝல"; break;
-                case 10: s = "ࢠ"; break;
-                case 11: s = ""; break;
+                case 6: s = "\u00B8\u0744\u05A4\u044B\u0135"; break;
+                case 7: s = "\u0771\u05A1\u0443\u0174ୈ\u05B7\u0186\u0091\u0751\u05E9\u044F\u0127ଘ\u05B6\u0180\u008B\u0705\u05A6\u0448\u0174୙\u05B6\u01CF\u009A\u0741\u05AE\u0443\u0174ୗ\u05BE\u01CF\u008B\u074D\u05AC\u0406\u0126ଢ଼\u05BB\u019B\u009E\u074B\u05AE\u044A\u0131ଖ"; break;
+                case 8: s = "\u05E8"; break;
+                case 9: s = "\u01CA\u009B"; break;
+                case 10: s = "\u0174"; break;
+                case 11: s = "ୃ\u05E8\u0192\u00DF\u075E\u05F8\u045B"; break;
                 default: s = null; break;
             }
 

@@ -13,6 +13,8 @@ namespace HitTesting
 
     using Core = ImageGear.Core;
     using Display = ImageGear.Display;
+    using PolygonRenderer = Drawing.Geometry.PolygonRenderer;
+    using ShapeHelpers = Drawing.Geometry.ShapeHelpers;
 
     internal partial class ArtTextView : MarkOverlay<ImGearARTText, object>
     {
@@ -20,6 +22,74 @@ namespace HitTesting
             : base(text, canvasFinder, placement)
         {
 
+        }
+
+        private IList<UIElement> calloutElements;
+
+        protected override object BuildElements(IList<UIElement> elements)
+        {
+            ImGearARTText text = Mark;
+
+            if (text.BackgroundColor != null || text.Border != null)
+            {
+                Rectangle background = RectangleVisualBuilder.CreateSimpleRectangle(Placement.ToDevice(text.Bounds), text.BackgroundOpacity, text.BackgroundColor);
+                ApplyBorder(background, text.Border);
+                elements.Add(background);
+            }
+
+            if (text.Callout != null)
+            {
+                Point tip = new Point(text.Callout.X + text.Bounds.Left, text.Callout.Y + text.Bounds.Top);
+                Point[] handles = ShapeHelpers.GetHandlePoints(tip, text.Bounds);
+                Point[] placed = ToDevicePoints(handles[0], handles[1], tip, handles[2]);
+                Shape callout;
+
+                if (text.Callout.Type == ImGearARTCalloutType.Wedge)
+                {
+                    callout = PolygonRenderer.CreatePolygon(text.BackgroundOpacity, text.BackgroundColor, null, null, new[] { placed[1], placed[2], placed[3] });
+                    elements.Add(callout);
+                }
+                else
+                {
+                    callout = new Line { X1 = placed[0].X, Y1 = placed[0].Y, X2 = placed[2].X, Y2 = placed[2].Y };
+                    ApplyCalloutPen(callout);
+                }
+
+                calloutElements = elements;
+                DrawShape(null, callout);
+            }
+
+            TextBlock textBlock = new TextBlock
+            {
+                Text = text.ActualText,
+                Foreground = new SolidColorBrush(ShapeHelpers.ToMediaColor(text.Opacity, text.Color)),
+                TextWrapping = TextWrapping.Wrap
+            };
+            ArrangeTextElement(textBlock, textBlock, text, Placement);
+            elements.Add(textBlock);
+            return null;
+        }
+
+        private void ApplyCalloutPen(Shape shape)
+        {
+            ApplyBorder(shape, Mark.Callout.Line ?? Mark.Border ?? new ImGearARTBorder(1, Mark.Color));
+        }
+
+        private void ႷႰ(Canvas canvas, Point[] points)
+        {
+            Polyline outline = new Polyline { Points = new PointCollection(points) };
+            ApplyCalloutPen(outline);
+            ႷႨ(canvas, outline);
+        }
+
+        private void ႷႼ(Canvas canvas, Point[] points)
+        {
+            ႷႰ(canvas, points);
+        }
+
+        private void ႷႨ(Canvas canvas, Shape shape)
+        {
+            calloutElements.Add(shape);
         }
 
         private void DrawShape(Canvas canvas, Shape shape)
@@ -253,10 +323,10 @@ namespace HitTesting
 
         public static void ArrangeTextElement(FrameworkElement element, TextBlock textBlock, ImGearARTText text, ArtPlacement placement)
         {
-            Core.ImGearOrientation orientation = Core.ImGearOrientation.ႠႰ(placement.Ⴍ(), text.Orientation);
+            Core.ImGearOrientation orientation = Core.ImGearOrientation.ႠႰ(placement.GetOrientation(), text.Orientation);
             bool keepSize;
 
-            if (IsRotatedOrientation(placement.Ⴍ()))
+            if (IsRotatedOrientation(placement.GetOrientation()))
             {
                 keepSize = IsRotatedOrientation(text.Orientation);
             }
@@ -271,7 +341,7 @@ namespace HitTesting
                 || mode == Core.ImGearOrientationModes.LEFT_TOP
                 || mode == Core.ImGearOrientationModes.RIGHT_BOTTOM;
 
-            Core.IImGearRectangle bounds = placement.Ⴍ(((ImGearARTMark)text).Bounds);
+            Core.IImGearRectangle bounds = placement.ToDevice(((ImGearARTMark)text).Bounds);
             Core.IImGearRectangle area = keepSize ? new Core.ImGearRectangle(0, 0, bounds.Width, bounds.Height) : new Core.ImGearRectangle(0, 0, bounds.Height, bounds.Width);
 
             ApplyFont(textBlock, text, placement);
@@ -310,7 +380,7 @@ namespace HitTesting
 
             Core.IImGearPoint origin;
 
-            switch (placement.Ⴍ())
+            switch (placement.GetOrientation())
             {
                 case Core.ImGearOrientationModes.TOP_LEFT:
                 case Core.ImGearOrientationModes.LEFT_TOP:
@@ -367,10 +437,10 @@ namespace HitTesting
             public CanvasBounds(TextBlock textBlock, ArtPlacement placement, Core.ImGearRectangle limits)
             {
                 Core.IImGearPoint location = new Core.ImGearPoint((int)Canvas.GetLeft(textBlock), (int)Canvas.GetTop(textBlock));
-                location = placement.Ⴅ(location);
+                location = placement.ToImage(location);
 
-                int width = placement.Ⴅ((int)textBlock.ActualWidth + 1);
-                int height = placement.Ⴅ((int)textBlock.ActualHeight + 1);
+                int width = placement.ToImage((int)textBlock.ActualWidth + 1);
+                int height = placement.ToImage((int)textBlock.ActualHeight + 1);
 
                 width = Math.Min(width, limits.Width);
                 height = Math.Min(height, limits.Height);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
 using ImageGear.ART;
 using ImageGear.Core;
 
@@ -42,6 +45,21 @@ namespace Drawing.Geometry
             ArrowGeometry geometry = BuildHead(ref points[index], points[otherIndex], angle, length, headType);
             geometries[index] = geometry;
             return geometry;
+        }
+
+        /// <summary>
+        /// Adds the shapes of the heads built so far, placed on the device.
+        /// </summary>
+        public void AddHeadShapes(IList<UIElement> elements, Drawing2.ArtPlacement placement, Color color, double thickness)
+        {
+            foreach (ArrowGeometry geometry in this.geometries)
+            {
+                Shape shape = (geometry == null) ? null : geometry.CreateShape(placement, color, thickness);
+                if (shape != null)
+                {
+                    elements.Add(shape);
+                }
+            }
         }
 
         private static ArrowGeometry BuildHead(ref ImGearPoint tip, ImGearPoint other, int angle, int length, ImGearARTLineHeadType headType)
@@ -115,6 +133,71 @@ namespace Drawing.Geometry
         {
             private GeometryKind kind;
             private ImGearPoint[] points;
+
+            public ArrowGeometry(GeometryKind kind, ImGearPoint[] points)
+            {
+                this.kind = kind;
+                this.points = points;
+            }
+
+            /// <summary>
+            /// Whether the point lies inside a polygon head, or on the lines of another head.
+            /// </summary>
+            public bool IsHit(Point point, int width)
+            {
+                if (this.points == null)
+                {
+                    return false;
+                }
+
+                Point[] outline = ShapeHelpers.ToWindowsPoints(this.points);
+                if (this.kind == GeometryKind.Polygon)
+                {
+                    return new ShapeHelpers.ShapeRegion(point, outline).Contains();
+                }
+
+                if (this.kind == GeometryKind.ClosedPolyline)
+                {
+                    Array.Resize(ref outline, outline.Length + 1);
+                    outline[outline.Length - 1] = outline[0];
+                }
+                return new ShapeHelpers.HandleState(point, outline, width).IsHit();
+            }
+
+            /// <summary>
+            /// The head placed on the device: lines, closed lines or a filled polygon, in the colour.
+            /// </summary>
+            public Shape CreateShape(Drawing2.ArtPlacement placement, Color color, double thickness)
+            {
+                if (this.points == null)
+                {
+                    return null;
+                }
+
+                PointCollection outline = new PointCollection();
+                foreach (ImGearPoint point in this.points)
+                {
+                    outline.Add(ShapeHelpers.ToWindowsPoint(placement.ToDevice(new ImGearDoublePoint(point.X, point.Y))));
+                }
+
+                Shape shape;
+                if (this.kind == GeometryKind.Polygon)
+                {
+                    shape = new Polygon { Points = outline, Fill = new SolidColorBrush(color) };
+                }
+                else
+                {
+                    if (this.kind == GeometryKind.ClosedPolyline)
+                    {
+                        outline.Add(outline[0]);
+                    }
+                    shape = new Polyline { Points = outline };
+                }
+
+                shape.Stroke = new SolidColorBrush(color);
+                shape.StrokeThickness = thickness;
+                return shape;
+            }
 
             public GeometryKind Kind
             {

@@ -10,7 +10,7 @@ namespace Drawing.Geometry
         private ImGearARTPolyRuler ruler;
         private Drawing2.ArtPlacement placement;
 
-        public PolyRulerHitTester(ImGearDoublePoint point, ImGearARTPolyRuler ruler, ႠႤ.CalloutView view, Drawing2.ArtPlacement placement)
+        public PolyRulerHitTester(ImGearDoublePoint point, ImGearARTPolyRuler ruler, Drawing.CalloutView view, Drawing2.ArtPlacement placement)
         {
             this.point = point;
             this.ruler = ruler;
@@ -19,7 +19,7 @@ namespace Drawing.Geometry
 
         public ImGearARTMarkHitTest HitTest()
         {
-            Point location = ShapeHelpers.VectorMath.ToWindowsPoint(placement.Ⴅ(point));
+            Point location = ShapeHelpers.VectorMath.ToWindowsPoint(placement.ToImage(point));
             ImGearPoint[][] lines = PolyRulerRenderer.GetRulerLinePoints(ruler, placement);
 
             for (int line = 0; line < lines.Length; line++)
@@ -33,9 +33,9 @@ namespace Drawing.Geometry
                         };
                     ShapeHelpers.SegmentState segmentState = new ShapeHelpers.SegmentState(location, segment, ruler.Width
                     );
-                    if (segmentState.ႤႤႳ())
+                    if (segmentState.IsHit())
                     {
-                        return ImGearARTMarkHitTest.InMarkBody;
+                        return ImGearARTMarkHitTest.Inside;
                     }
                 }
             }
@@ -49,12 +49,12 @@ namespace Drawing.Geometry
                 };
 
             ShapeHelpers.ShapeRegion region = new ShapeHelpers.ShapeRegion(location, corners);
-            if (region.ႤႤႷ())
+            if (region.Contains())
             {
-                return ImGearARTMarkHitTest.InMarkBody;
+                return ImGearARTMarkHitTest.Inside;
             }
 
-            return ImGearARTMarkHitTest.NotInMark;
+            return ImGearARTMarkHitTest.Outside;
         }
     }
 }

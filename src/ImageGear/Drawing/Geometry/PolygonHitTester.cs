@@ -8,10 +8,10 @@ namespace Drawing.Geometry
     {
         private ImGearDoublePoint point;
         private ImGearARTPolygon polygon;
-        private ႠႤ.CalloutView view;
+        private Drawing.CalloutView view;
         private Drawing2.ArtPlacement placement;
 
-        public PolygonHitTester(ImGearDoublePoint point, ImGearARTPolygon polygon, ႠႤ.CalloutView view, Drawing2.ArtPlacement placement)
+        public PolygonHitTester(ImGearDoublePoint point, ImGearARTPolygon polygon, Drawing.CalloutView view, Drawing2.ArtPlacement placement)
         {
             this.point = point;
             this.polygon = polygon;
@@ -27,26 +27,26 @@ namespace Drawing.Geometry
             ShapeHelpers.HandleState border;
             int width;
 
-            location = ShapeHelpers.ToWindowsPoint(this.placement.Ⴅ(this.point));
+            location = ShapeHelpers.ToWindowsPoint(this.placement.ToImage(this.point));
 
             points = ShapeHelpers.ToWindowsPoints(polygon.Points);
             region = new ShapeHelpers.ShapeRegion(location, points);
-            if (region.ႤႤႷ())
+            if (region.Contains())
             {
-                return ImGearARTMarkHitTest.InMarkBody;
+                return ImGearARTMarkHitTest.Inside;
             }
 
             if (polygon.Border != null)
             {
                 width = polygon.Border.Width;
                 border = new ShapeHelpers.HandleState(location, points, width);
-                if (border.ႤႤႳ())
+                if (border.IsHit())
                 {
-                    return ImGearARTMarkHitTest.InMarkBody;
+                    return ImGearARTMarkHitTest.Inside;
                 }
             }
 
-            return ImGearARTMarkHitTest.NotInMark;
+            return ImGearARTMarkHitTest.Outside;
         }
     }
 }

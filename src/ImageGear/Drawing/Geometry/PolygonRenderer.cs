@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -12,6 +13,14 @@ namespace Drawing.Geometry
         public PolygonRenderer(ImGearARTPolygon mark, HitTesting.NamedCanvasFinder canvasFinder, Drawing2.ArtPlacement placement)
             : base(mark, canvasFinder, placement)
         {
+        }
+
+        protected override object BuildElements(IList<UIElement> elements)
+        {
+            Polygon polygon = CreatePolygon(Mark.Opacity, Mark.Color, null, null, ToDevicePoints(ShapeHelpers.ToWindowsPoints(Mark.Points)));
+            ApplyBorder(polygon, Mark.Border);
+            elements.Add(polygon);
+            return null;
         }
 
         public static Polygon CreatePolygon(int opacity, IImGearRGBQuad fillColor, int? strokeThickness, Color? strokeColor, Point[] points)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Shapes;
 using ImageGear.ART;
 using ImageGear.Core;
 
@@ -28,6 +29,58 @@ namespace Drawing.Geometry
             return null;
         }
 
+        private void AddArmLines(IList<UIElement> elements)
+        {
+            foreach (ImGearPoint end in new ImGearPoint[] { Mark.StartPoint, Mark.EndPoint })
+            {
+                elements.Add(HitTesting.LineVisualBuilder.CreateLine(Placement.ToDevice(Mark.HeadPoint), Placement.ToDevice(end), Placement.ToDevice(Mark.Width), Mark.Opacity, Mark.Color, Mark.PenStyle));
+            }
+        }
+
+        private void AddArc(IList<UIElement> elements)
+        {
+            double radius;
+            double[] head, arm;
+            ImGearDoublePoint[] placed;
+            Point[] ordered;
+            PathFigure figure;
+            Path arc;
+
+            radius = GetEffectiveRadius(Mark);
+            if (radius <= 0)
+            {
+                return;
+            }
+
+            head = ShapeHelpers.VectorMath.ToVector(Mark.HeadPoint);
+            placed = new ImGearDoublePoint[3];
+            placed[2] = ShapeHelpers.VectorMath.ToImGearDoublePoint(head);
+            for (int index = 0; index < 2; index++)
+            {
+                arm = ShapeHelpers.VectorMath.Subtract(ShapeHelpers.VectorMath.ToVector(index == 0 ? Mark.StartPoint : Mark.EndPoint), head);
+                arm = ShapeHelpers.VectorMath.Scale(arm, radius / ShapeHelpers.VectorMath.Length(arm));
+                placed[index] = ShapeHelpers.VectorMath.ToImGearDoublePoint(ShapeHelpers.VectorMath.Add(head, arm));
+            }
+
+            Placement.ScalePoints(placed);
+            ordered = OrderArmPoints(new ImGearDoublePoint[] { placed[0], placed[1] }, placed[2]);
+            radius = Placement.ToDevice(radius);
+
+            figure = new PathFigure();
+            figure.StartPoint = ordered[0];
+            figure.IsFilled = false;
+            figure.Segments.Add(new ArcSegment(ordered[1], new Size(radius, radius), 0, false, SweepDirection.Clockwise, true));
+            arc = new Path();
+            arc.Data = new PathGeometry(new PathFigure[] { figure });
+            ApplyStroke(arc, Mark.Color, Mark.Width, Mark.PenStyle);
+            elements.Add(arc);
+        }
+
+        private void AddLabel(IList<UIElement> elements)
+        {
+            new HitTesting.ArtTextView(CreateLabel(Mark, Placement), CanvasFinder, Placement).AppendShapes(elements);
+        }
+
         public static ImGearARTText CreateLabel(ImGearARTProtractor protractor, Drawing2.ArtPlacement placement)
         {
             ImGearARTText label;
@@ -45,14 +98,14 @@ namespace Drawing.Geometry
             label.FontDisablePPM = protractor.FontDisablePPM;
 
             size = HitTesting.ArtTextView.MeasureText(label, placement);
-            width = placement.Ⴅ(size.Width);
-            height = placement.Ⴅ(size.Height);
+            width = placement.ToImage(size.Width);
+            height = placement.ToImage(size.Height);
 
-            orientation = placement.Ⴅ();
-            if (orientation == ImGearOrientationModes.LeftBottom
-                || orientation == ImGearOrientationModes.LeftTop
-                || orientation == ImGearOrientationModes.RightBottom
-                || orientation == ImGearOrientationModes.RightTop)
+            orientation = placement.GetOrientation();
+            if (orientation == ImGearOrientationModes.LEFT_BOTTOM
+                || orientation == ImGearOrientationModes.LEFT_TOP
+                || orientation == ImGearOrientationModes.RIGHT_BOTTOM
+                || orientation == ImGearOrientationModes.RIGHT_TOP)
             {
                 swap = width;
                 width = height;

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Display;
+using Drawing;
 
 namespace HitTesting
 {
@@ -13,6 +14,13 @@ namespace HitTesting
 		private readonly string			_kNameStody;
 		private ImGearDisplayScaleSettings		_scaleSettings;
 		private IImGearScrollableView	_scrollableDisplay;
+
+		#region Constructors
+		public NamedCanvasFinder( Canvas canvas, bool showHandles ) : base( showHandles )
+		{
+			_theCanvas = canvas;
+		}
+		#endregion
 
 		#region public properties
 		public Canvas Canvas

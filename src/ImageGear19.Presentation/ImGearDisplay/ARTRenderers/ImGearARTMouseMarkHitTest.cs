@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Drawing;
 using Drawing.Geometry;
 using Drawing.Rendering;
 using ImageGear.ART;
@@ -24,6 +25,10 @@ namespace HitTesting
 		#region MarkOverlay overrides
 		protected override object	BuildElements( IList<UIElement> uiElements )
 		{
+			ImGearARTBorder	border = Mark.Border;
+
+			uiElements.Add( CreateRectangle( Placement.ToDevice( Mark.Bounds ), Mark.Opacity, Mark.Color,
+				( border == null ) ? (int?)null : Placement.ToDevice( border.Width ), border?.Color, border?.PenStyle ) );
 			return( null );
 		}
 		#endregion
@@ -91,29 +96,34 @@ namespace HitTesting
 		#region methods
 		public ImGearARTMarkHitTest		HitTest()
 		{
-			Point offsetPoint = ShapeHelpers.ToWindowsPoint( transform.TransformPoint( this.offsetPoint ) );
+			Point offsetPoint = ShapeHelpers.ToWindowsPoint( transform.ToImage( this.offsetPoint ) );
 			Point start = ShapeHelpers.ToWindowsPoint( line.StartPoint );
 			Point end = ShapeHelpers.ToWindowsPoint( line.EndPoint );
 			var hitRectPoly = new ShapeHelpers.SegmentState( offsetPoint, new Point[] { start, end }, line.Width );
 
-			if( hitRectPoly.WithinMagicDistance() )
+			if( hitRectPoly.IsHit() )
 			{
-				return( ImGearARTMarkHitTest.Field );
+				return( ImGearARTMarkHitTest.Inside );
 			}
 
 			if( line.StartHeadType != ImGearARTLineHeadType.None &&
 				WithinArrowHeads( offsetPoint, line.StartPoint, line.EndPoint, line.StartHeadAngle, line.StartHeadLength, line.StartHeadType, ArrowGeometryBuilder.LineEnd.start ) )
 			{
-				return( ImGearARTMarkHitTest.Field );
+				return( ImGearARTMarkHitTest.Inside );
 			}
 
 			if( line.EndHeadType != ImGearARTLineHeadType.None &&
 				WithinArrowHeads( offsetPoint, line.StartPoint, line.EndPoint, line.EndHeadAngle, line.EndHeadLength, line.EndHeadType, ArrowGeometryBuilder.LineEnd.end ) )
 			{
-				return( ImGearARTMarkHitTest.Field );
+				return( ImGearARTMarkHitTest.Inside );
 			}
 
-			return( ImGearARTMarkHitTest.None );
+			return( ImGearARTMarkHitTest.Outside );
+		}
+
+		private bool	WithinArrowHeads( Point hit, ImGearPoint start, ImGearPoint end, int angle, int length, ImGearARTLineHeadType type, ArrowGeometryBuilder.LineEnd which )
+		{
+			return( new ArrowGeometryBuilder( start, end ).CreateHeadGeometry( which, angle, length, type ).IsHit( hit, line.Width ) );
 		}
 		#endregion
 	}
@@ -126,6 +136,20 @@ namespace HitTesting
 
 		public LineVisualBuilder( ImGearARTLine line, NamedCanvasFinder renderer, Drawing2.ArtPlacement transform ) : base( line, renderer, transform )
 		{
+		}
+
+		protected override object	BuildElements( IList<UIElement> uiElements )
+		{
+			ArrowGeometryBuilder	builder;
+			Line					line;
+
+			builder = new ArrowGeometryBuilder( Mark.StartPoint, Mark.EndPoint );
+			builder.CreateHeadGeometry( ArrowGeometryBuilder.LineEnd.start, Mark.StartHeadAngle, Mark.StartHeadLength, Mark.StartHeadType );
+			builder.CreateHeadGeometry( ArrowGeometryBuilder.LineEnd.end, Mark.EndHeadAngle, Mark.EndHeadLength, Mark.EndHeadType );
+			line = CreateLine( Placement.ToDevice( builder.StartPoint ), Placement.ToDevice( builder.EndPoint ), Placement.ToDevice( Mark.Width ), Mark.Opacity, Mark.Color, Mark.PenStyle );
+			uiElements.Add( line );
+			builder.AddHeadShapes( uiElements, Placement, ShapeHelpers.ToMediaColor( Mark.Opacity, Mark.Color ), line.StrokeThickness );
+			return( null );
 		}
 		#endregion
 
@@ -144,6 +168,16 @@ namespace HitTesting
 			{
 				line.Stroke = new SolidColorBrush( ShapeHelpers.ToMediaColor( color, colorBorder ) );
 			}
+
+			return( line );
+		}
+
+		public static Line		CreateLine( IImGearPoint start, IImGearPoint end, int lineWidth, int color, IImGearRGBQuad colorBorder, ImGearARTPenStyle penStyle )
+		{
+			Line	line;
+
+			line = CreateLine( start, end, lineWidth, color, colorBorder );
+			ApplyDashPattern( line.StrokeDashArray, penStyle );
 
 			return( line );
 		}
@@ -170,16 +204,16 @@ namespace HitTesting
 		#region methods
 		public ImGearARTMarkHitTest		HitTest()
 		{
-			IImGearDoublePoint transformed = transform.TransformPoint( this.offsetPoint );
+			IImGearDoublePoint transformed = transform.ToImage( this.offsetPoint );
 			IImGearPoint point = new ImGearPoint( (int)transformed.X, (int)transformed.Y );
 			ImGearRectangle bounds = rectangle.Bounds;
 
 			if( bounds.Contains( point ) )
 			{
-				return( ImGearARTMarkHitTest.Field );
+				return( ImGearARTMarkHitTest.Inside );
 			}
 
-			return( ImGearARTMarkHitTest.None );
+			return( ImGearARTMarkHitTest.Outside );
 		}
 		#endregion
 	}
@@ -191,6 +225,47 @@ namespace HitTesting
 		public CurvePointConverter( ImGearARTCurve curve, NamedCanvasFinder renderer, Drawing2.ArtPlacement transform )
 			: base( curve, renderer, transform )
 		{
+		}
+
+		protected override object	BuildElements( IList<UIElement> uiElements )
+		{
+			ImGearDoublePoint[]		placed;
+			Point[]					points;
+			PathFigure				figure;
+			Path					path;
+			double					factor;
+
+			placed = ToDoublePoints( Mark.Points );
+			if( placed.Length < 2 )
+			{
+				return( null );
+			}
+
+			Placement.ScalePoints( placed );
+			points = new Point[placed.Length];
+			for( int i = 0; i < placed.Length; i++ )
+			{
+				points[i] = ShapeHelpers.ToWindowsPoint( placed[i] );
+			}
+
+			figure = new PathFigure();
+			figure.StartPoint = points[0];
+			figure.IsFilled = false;
+			factor = Mark.Tension / 3;
+			for( int i = 0; i < points.Length - 1; i++ )
+			{
+				Vector	startTangent = ( points[i + 1] - points[Math.Max( i - 1, 0 )] ) * factor;
+				Vector	endTangent = ( points[Math.Min( i + 2, points.Length - 1 )] - points[i] ) * factor;
+
+				figure.Segments.Add( new BezierSegment( points[i] + startTangent, points[i + 1] - endTangent, points[i + 1], true ) );
+			}
+
+			path = new Path();
+			path.Data = new PathGeometry( new PathFigure[] { figure } );
+			ApplyStroke( path, Mark.Color, Mark.Width, Mark.PenStyle );
+			uiElements.Add( path );
+
+			return( null );
 		}
 
 		public static ImGearDoublePoint[] ToDoublePoints( ImGearPoint[] array )
@@ -285,13 +360,13 @@ namespace HitTesting
 				var ht = new ShapeHelpers.CubicSpline( pts, offsetPoint, curve.Tension, width );
 				if( ht.IsUnobstructed() )
 				{
-					return ( ImGearARTMarkHitTest.Field );
+					return ( ImGearARTMarkHitTest.Inside );
 				}
 
 				i++;
 			}
 
-			return ( ImGearARTMarkHitTest.None );
+			return ( ImGearARTMarkHitTest.Outside );
 		}
 		#endregion
 	}
@@ -316,7 +391,7 @@ namespace HitTesting
 		#region methods
 		public ImGearARTMarkHitTest	HitTest()
 		{
-			Point offsetPoint = ShapeHelpers.VectorMath.ToWindowsPoint( transform.TransformPoint( this.offsetPoint ) );
+			Point offsetPoint = ShapeHelpers.VectorMath.ToWindowsPoint( transform.ToImage( this.offsetPoint ) );
 			ImGearPoint[][] segments = RulerRenderer.ComputeTickPoints( ruler, transform );
 
 			for( int i = 0; i < segments.Length; i++ )
@@ -325,9 +400,9 @@ namespace HitTesting
 					new Point[] { ShapeHelpers.VectorMath.ToWindowsPoint( segments[i][0] ), ShapeHelpers.VectorMath.ToWindowsPoint( segments[i][1] ) },
 					ruler.Width );
 
-				if( hitRectPoly.WithinMagicDistance() )
+				if( hitRectPoly.IsHit() )
 				{
-					return ( ImGearARTMarkHitTest.Field );
+					return ( ImGearARTMarkHitTest.Inside );
 				}
 			}
 
@@ -340,12 +415,12 @@ namespace HitTesting
 				new Point( label.X, label.Y + label.Height )
 			} );
 
-			if( !magRect.WithinMagicRect() )
+			if( !magRect.Contains() )
 			{
-				return ( ImGearARTMarkHitTest.None );
+				return ( ImGearARTMarkHitTest.Outside );
 			}
 
-			return( ImGearARTMarkHitTest.Field );
+			return( ImGearARTMarkHitTest.Inside );
 		}
 		#endregion
 	}

@@ -8,7 +8,6 @@ using System.Windows.Shapes;
 using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Display;
-using ႠႤ;
 using HitTesting;
 using Drawing.Geometry;
 using CalloutHitTesting;
@@ -182,7 +181,7 @@ namespace Drawing.Rendering
       {
         ImGearPoint imGearPoint = new ImGearPoint((int) point.X, (int) point.Y);
         IImGearPoint calloutPoint = (IImGearPoint) new ImGearPoint(mark.Callout.X + ((ImGearARTMark) mark).Bounds.Left, mark.Callout.Y + ((ImGearARTMark) mark).Bounds.Top);
-        IImGearPoint devicePoint = placement.Ⴍ(calloutPoint);
+        IImGearPoint devicePoint = placement.ToDevice(calloutPoint);
         if (this.CreateHandleBounds(devicePoint).Contains((IImGearPoint) imGearPoint))
           return ImGearARTMarkHitTest.Handle;
       }
@@ -193,7 +192,7 @@ namespace Drawing.Rendering
       {
         if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         {
-          IImGearDoublePoint imagePoint = placement.Ⴅ((IImGearDoublePoint) point);
+          IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
           ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
           gearArtMarkHitTest = ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
         }
@@ -210,7 +209,7 @@ namespace Drawing.Rendering
         return gearArtMarkHitTest;
       if (!checkHandles)
       {
-        IImGearDoublePoint imagePoint = placement.Ⴅ((IImGearDoublePoint) point);
+        IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
         ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
         return ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
       }
@@ -306,9 +305,9 @@ namespace Drawing.Rendering
     {
       foreach (ImGearPoint imGearPoint in handlePoints)
       {
-        IImGearDoublePoint imGearDoublePoint = placement.Ⴅ((IImGearDoublePoint) point);
+        IImGearDoublePoint imGearDoublePoint = placement.ToImage((IImGearDoublePoint) point);
         ImGearPoint imagePoint = new ImGearPoint((int) imGearDoublePoint.X, (int) imGearDoublePoint.Y);
-        int halfSize = (int) System.Math.Round(placement.Ⴅ((double) this.handleSize / 2.0));
+        int halfSize = (int) System.Math.Round(placement.ToImage((double) this.handleSize / 2.0));
         int size = halfSize * 2;
         ImGearRectangle imGearRectangle = new ImGearRectangle(imGearPoint.X - halfSize, imGearPoint.Y - halfSize, size, size);
         if (imGearRectangle.Contains((IImGearPoint) imagePoint))
@@ -369,6 +368,40 @@ namespace Drawing.Rendering
       }
     }
 
+    public void Draw(ImGearARTRectangle mark, CalloutView view, Drawing2.ArtPlacement placement)
+    {
+      new RectangleVisualBuilder(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+    }
+
+    /// <summary>
+    /// Draws the hatched "No Image" placeholder over a page that has no raster image to show.
+    /// </summary>
+    public void DrawPlaceholder(CalloutView view, Drawing2.ArtPlacement placement, ImGearRectangle pageBounds)
+    {
+      ImGearOrientationModes upright = ImGearOrientationModes.TOP_LEFT;
+      while (ImGearOrientation.ႠႰ(placement.GetOrientation(), upright).Value != ImGearOrientationModes.TOP_LEFT)
+        upright++;
+      new GridOverlay(((NamedCanvasFinder) view).Canvas, placement, view, pageBounds, upright).Render();
+    }
+
+    /// <summary>
+    /// Handle if the image point lies on one of the eight handles of the bounds, else Inside.
+    /// </summary>
+    private static ImGearARTMarkHitTest ႥႣ(ImGearRectangle bounds, ImGearPoint imagePoint, int handleSize)
+    {
+      int[] xs = new int[3] { bounds.Left, bounds.Left + bounds.Width / 2, bounds.Right };
+      int[] ys = new int[3] { bounds.Top, bounds.Top + bounds.Height / 2, bounds.Bottom };
+      for (int x = 0; x < 3; x++)
+      {
+        for (int y = 0; y < 3; y++)
+        {
+          if ((x != 1 || y != 1) && new ImGearRectangle(xs[x] - handleSize / 2, ys[y] - handleSize / 2, handleSize, handleSize).Contains((IImGearPoint) imagePoint))
+            return ImGearARTMarkHitTest.Handle;
+        }
+      }
+      return ImGearARTMarkHitTest.Inside;
+    }
+
     private class GridOverlay
     {
       private Canvas canvas;
@@ -379,6 +412,18 @@ namespace Drawing.Rendering
       private ImGearOrientationModes orientation;
       private double spacing;
       private System.Windows.Media.Color lineColor;
+
+      public GridOverlay(Canvas canvas, Drawing2.ArtPlacement placement, CalloutView view, ImGearRectangle labelBounds, ImGearOrientationModes orientation)
+      {
+        this.canvas = canvas;
+        this.placement = placement;
+        this.view = view;
+        this.labelBounds = labelBounds;
+        this.bounds = placement.ToDevice(labelBounds);
+        this.orientation = orientation;
+        this.spacing = 10.0;
+        this.lineColor = Colors.LightGray;
+      }
 
       public void Render()
       {

@@ -237,5 +237,65 @@ namespace Drawing.Rendering
                         container.Children.RemoveAt(index);
             }
         }
+
+        /// <summary>
+        /// A raster page as the bytes of a BMP file: 8-bit with a 256-entry gray palette, else 24-bit.
+        /// </summary>
+        internal class RasterPageContent
+        {
+            private const Int32 PixelsPerMeter = 3780;
+
+            public RasterPageContent(ImGearRasterPage page)
+            {
+                ImGearDIB dib = page.DIB;
+                Int32 bitsPerPixel = dib.BitsPerPixel == 8 ? 8 : 24;
+                Int32 stride = (dib.Width * bitsPerPixel + 31 & ~31) >> 3;
+                Int32 dataOffset = bitsPerPixel == 8 ? 1078 : 54;
+                Byte[] row = new Byte[stride];
+
+                using (MemoryStream stream = new MemoryStream())
+                using (BinaryWriter writer = new BinaryWriter(stream))
+                {
+                    writer.Write((Byte)'B');
+                    writer.Write((Byte)'M');
+                    writer.Write(dataOffset + stride * dib.Height);
+                    writer.Write(0);
+                    writer.Write(dataOffset);
+                    writer.Write(40);
+                    writer.Write(dib.Width);
+                    writer.Write(dib.Height);
+                    writer.Write((Int16)1);
+                    writer.Write((Int16)bitsPerPixel);
+                    writer.Write(0);
+                    writer.Write(stride * dib.Height);
+                    writer.Write(PixelsPerMeter);
+                    writer.Write(PixelsPerMeter);
+                    writer.Write(bitsPerPixel == 8 ? 256 : 0);
+                    writer.Write(0);
+                    for (Int32 index = 0; bitsPerPixel == 8 && index < 256; index++)
+                        writer.Write(new Byte[] { (Byte)index, (Byte)index, (Byte)index, 0 });
+
+                    for (Int32 y = dib.Height - 1; y >= 0; y--)
+                    {
+                        ImGearArrayRef raster = dib.GetRaster(y);
+                        Byte[] pixels = (Byte[])raster.Content;
+                        if (bitsPerPixel == 8)
+                            Array.Copy(pixels, raster.Offset, row, 0, dib.Width);
+                        else
+                            for (Int32 x = 0; x < dib.Width; x++)
+                            {
+                                row[x * 3] = pixels[raster.Offset + x * 3 + 2];
+                                row[x * 3 + 1] = pixels[raster.Offset + x * 3 + 1];
+                                row[x * 3 + 2] = pixels[raster.Offset + x * 3];
+                            }
+                        writer.Write(row);
+                    }
+                    writer.Flush();
+                    Content = stream.ToArray();
+                }
+            }
+
+            public Byte[] Content { get; private set; }
+        }
     }
 }

@@ -19,6 +19,40 @@ namespace Drawing.Rendering
         private HitTesting.NamedCanvasFinder canvasFinder;
         private Drawing2.ArtPlacement placement;
 
+        protected MarkOverlay(TMark mark, HitTesting.NamedCanvasFinder canvasFinder, Drawing2.ArtPlacement placement)
+        {
+            Mark = mark;
+            CanvasFinder = canvasFinder;
+            Placement = placement;
+        }
+
+        /// <summary>
+        /// Draws the mark: builds its elements and puts them on the view's canvas.
+        /// </summary>
+        public void ႤႤႳ()
+        {
+            Canvas canvas = CanvasFinder.Canvas;
+            List<UIElement> elements = new List<UIElement>();
+            OnBeforeRender(canvas);
+            AppendShapes(elements);
+            foreach (UIElement element in elements)
+                canvas.Children.Add(element);
+            OnAfterRender(canvas);
+        }
+
+        /// <summary>
+        /// Tags every element with the mark it shows.
+        /// </summary>
+        protected void CompleteElements(IList<UIElement> elements)
+        {
+            foreach (UIElement element in elements)
+            {
+                FrameworkElement framework = element as FrameworkElement;
+                if (framework != null)
+                    framework.Tag = Mark;
+            }
+        }
+
         protected virtual Shape CreatePrimaryShape() { return null; }
         protected virtual Shape CreateSecondaryShape() { return null; }
         protected virtual void OnBeforeRender(Canvas canvas) { }
@@ -45,6 +79,35 @@ namespace Drawing.Rendering
             else 
                 for (Int32 index = 0; index < pattern.Length; index++)
                     dashes.Add(pattern[index]);
+        }
+
+        /// <summary>
+        /// Strokes the shape in the colour, with the image width placed on the device and the pen style.
+        /// </summary>
+        protected void ApplyStroke(Shape shape, IImGearRGBQuad color, int width, ImGearARTPenStyle penStyle)
+        {
+            shape.Stroke = new SolidColorBrush(Drawing.Geometry.ShapeHelpers.ToMediaColor(Mark.Opacity, color));
+            shape.StrokeThickness = Placement.ToDevice((double)width);
+            ApplyDashPattern(shape.StrokeDashArray, penStyle);
+        }
+
+        /// <summary>
+        /// Strokes the shape with the border, when there is one.
+        /// </summary>
+        protected void ApplyBorder(Shape shape, ImGearARTBorder border)
+        {
+            if (border != null)
+                ApplyStroke(shape, border.Color, border.Width, border.PenStyle);
+        }
+
+        /// <summary>
+        /// The image points placed on the device.
+        /// </summary>
+        protected Point[] ToDevicePoints(params Point[] points)
+        {
+            ImGearDoublePoint[] placed = Array.ConvertAll(points, point => new ImGearDoublePoint(point.X, point.Y));
+            Placement.ScalePoints(placed);
+            return Array.ConvertAll(placed, point => new Point(point.X, point.Y));
         }
     }
 }

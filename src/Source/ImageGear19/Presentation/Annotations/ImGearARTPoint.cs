@@ -38,8 +38,8 @@ namespace Drawing.Geometry
             radius += tolerance;
 
             if (Math.Pow(hitPoint.X - centerX,2) + Math.Pow(hitPoint.Y - centerY,2) <= radius * radius)
-                return ImGearARTMarkHitTest.INSIDE;
-            return ImGearARTMarkHitTest.OUTSIDE;       
+                return ImGearARTMarkHitTest.Inside;
+            return ImGearARTMarkHitTest.Outside;       
         }
 
         private ImGearDoublePoint hitPoint;

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Shapes;
 
 namespace Drawing.Geometry
 {
@@ -95,6 +96,22 @@ namespace Drawing.Geometry
             AddLabel(elements);
 
             return null;
+        }
+
+        private void AddRulerLines(IList<UIElement> elements)
+        {
+            foreach (ImGearPoint[] line in GetRulerLinePoints(Mark, Placement))
+            {
+                Polyline polyline = new Polyline();
+                polyline.Points = new PointCollection(ToDevicePoints(ShapeHelpers.ToWindowsPoints(line)));
+                ApplyStroke(polyline, Mark.Color, Mark.Width, Mark.PenStyle);
+                elements.Add(polyline);
+            }
+        }
+
+        private void AddLabel(IList<UIElement> elements)
+        {
+            new HitTesting.ArtTextView(CreateLabelText(Mark, Placement), CanvasFinder, Placement).AppendShapes(elements);
         }
 
         private static ImGearPoint[] GetEndLine(ImGearPoint point, ImGearPoint neighbor, double length)

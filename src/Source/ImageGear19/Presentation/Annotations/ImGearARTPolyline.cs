@@ -39,30 +39,36 @@ namespace CalloutHitTesting
 
             Drawing.Geometry.ShapeHelpers.HandleState state = new Drawing.Geometry.ShapeHelpers.HandleState(point, points, polyline.Width);
             if (state.IsHit())
-                return ImGearARTMarkHitTest.INSIDE;
+                return ImGearARTMarkHitTest.Inside;
 
             if (polyline.Points.Length < 2)
-                return ImGearARTMarkHitTest.OUTSIDE;
+                return ImGearARTMarkHitTest.Outside;
 
             if (!polyline.IsClosed)
             {
-                if (polyline.StartHeadType != ImGearARTLineHeadType.NONE)
+                if (polyline.StartHeadType != ImGearARTLineHeadType.None)
                 {
                     // Collide with start head
                     if (this.IsHeadHit(point, polyline.Points[0], polyline.Points[1], polyline.StartHeadAngle, polyline.StartHeadLength, polyline.StartHeadType))
-                        return ImGearARTMarkHitTest.INSIDE;
+                        return ImGearARTMarkHitTest.Inside;
                 }
 
-                if (polyline.EndHeadType != ImGearARTLineHeadType.NONE)
+                if (polyline.EndHeadType != ImGearARTLineHeadType.None)
                 {
                     // Collide with end head
                     if (IsHeadHit(point, polyline.Points[polyline.Points.Length - 1], polyline.Points[polyline.Points.Length - 2], polyline.EndHeadAngle, polyline.EndHeadLength, polyline.EndHeadType))
-                        return ImGearARTMarkHitTest.INSIDE;
+                        return ImGearARTMarkHitTest.Inside;
                 }
 
-                return ImGearARTMarkHitTest.OUTSIDE;
+                return ImGearARTMarkHitTest.Outside;
             }
-            return ImGearARTMarkHitTest.OUTSIDE;
+            return ImGearARTMarkHitTest.Outside;
+        }
+
+        private bool IsHeadHit(Point hit, ImGearPoint tip, ImGearPoint neighbour, int angle, int length, ImGearARTLineHeadType type)
+        {
+            Drawing.Geometry.ArrowGeometryBuilder builder = new Drawing.Geometry.ArrowGeometryBuilder(tip, neighbour);
+            return builder.CreateHeadGeometry(Drawing.Geometry.ArrowGeometryBuilder.LineEnd.start, angle, length, type).IsHit(hit, polyline.Width);
         }
     }
 #pragma warning restore CS1591

@@ -23,14 +23,14 @@ namespace Drawing.Geometry
             
             ShapeHelpers.SegmentState segment = new ShapeHelpers.SegmentState(point, new Point[] { ShapeHelpers.VectorMath.ToWindowsPoint(protractor.StartPoint), ShapeHelpers.VectorMath.ToWindowsPoint(protractor.HeadPoint) }, protractor.Width);
             if (segment.IsHit())
-                return ImGearARTMarkHitTest.INSIDE;
+                return ImGearARTMarkHitTest.Inside;
             segment = new ShapeHelpers.SegmentState(point, new Point[] { ShapeHelpers.VectorMath.ToWindowsPoint(protractor.HeadPoint), ShapeHelpers.VectorMath.ToWindowsPoint(protractor.EndPoint) }, protractor.Width);
             if (segment.IsHit())
-                return ImGearARTMarkHitTest.INSIDE;
+                return ImGearARTMarkHitTest.Inside;
 
             // Check if collision with annotation arc
             if (this.IsOnArc())
-                return ImGearARTMarkHitTest.INSIDE;
+                return ImGearARTMarkHitTest.Inside;
 
             // Check if collision with annotation text
             ImGearARTText label = ProtractorRenderer.CreateLabel(this.protractor, this.placement);
@@ -43,9 +43,9 @@ namespace Drawing.Geometry
 
             
             if (region.Contains())
-                return ImGearARTMarkHitTest.INSIDE;
+                return ImGearARTMarkHitTest.Inside;
 
-            return ImGearARTMarkHitTest.OUTSIDE;   
+            return ImGearARTMarkHitTest.Outside;   
         }
 
         private bool IsOnArc() 

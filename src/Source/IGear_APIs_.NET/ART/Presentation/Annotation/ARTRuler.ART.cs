@@ -8,7 +8,7 @@ namespace HitTesting
 
     internal class RulerRenderer : Drawing.Rendering.MarkOverlay<ImGearARTRuler, object>
     {
-        public RulerRenderer(ImGearARTRuler ruler, Mark mark, Drawing2.ArtPlacement placement) : base(ruler, mark, placement)
+        public RulerRenderer(ImGearARTRuler ruler, NamedCanvasFinder mark, Drawing2.ArtPlacement placement) : base(ruler, mark, placement)
         {
         }
 
@@ -17,8 +17,8 @@ namespace HitTesting
             ImGearPoint[][] result = new ImGearPoint[3][];
             ImGearPoint start = ruler.StartPoint;
             ImGearPoint end = ruler.EndPoint;
-            double startLength = placement.Ⴅ((double) ruler.StartLineLength);
-            double endLength = placement.Ⴅ((double) ruler.EndLineLength);
+            double startLength = placement.ToImage((double) ruler.StartLineLength);
+            double endLength = placement.ToImage((double) ruler.EndLineLength);
             ImGearPoint[] line = new ImGearPoint[] { start, end };
             result[0] = line;
             double[] startVector = new double[] { start.X, start.Y };
@@ -41,15 +41,15 @@ namespace HitTesting
             string text = RulerRenderer.FormatLength(ruler);
             ImGearARTText label = new ImGearARTText(new ImGearRectangle(0, 0, 0, 0), text, ruler.Color, default(ImGearARTTextType), ruler.Opacity, null, null, false, 0, ruler.FontName, ruler.FontSize, ruler.FontStyleART, null, null);
             Size size = ArtTextView.MeasureText(label, placement);
-            double width = placement.Ⴅ(size.Width);
-            double height = placement.Ⴅ(size.Height);
+            double width = placement.ToImage(size.Width);
+            double height = placement.ToImage(size.Height);
             IImGearPoint position = RulerRenderer.GetLabelPosition(ruler, placement);
-            switch (placement.Ⴅ())
+            switch (placement.GetOrientation())
             {
-                case ImGearOrientationModes.LeftTop:
-                case ImGearOrientationModes.RightTop:
-                case ImGearOrientationModes.RightBottom:
-                case ImGearOrientationModes.LeftBottom:
+                case ImGearOrientationModes.LEFT_TOP:
+                case ImGearOrientationModes.RIGHT_TOP:
+                case ImGearOrientationModes.RIGHT_BOTTOM:
+                case ImGearOrientationModes.LEFT_BOTTOM:
                 {
                     double swap = width;
                     width = height;
@@ -69,6 +69,19 @@ namespace HitTesting
             this.ႤႠႠ(elements);
             this.ႤႠႭ(elements);
             return null;
+        }
+
+        private void ႤႠႠ(IList<UIElement> elements)
+        {
+            foreach (ImGearPoint[] segment in RulerRenderer.ComputeTickPoints(this.Mark, this.Placement))
+            {
+                elements.Add(LineVisualBuilder.CreateLine(this.Placement.ToDevice(segment[0]), this.Placement.ToDevice(segment[1]), this.Placement.ToDevice(this.Mark.Width), this.Mark.Opacity, this.Mark.Color, this.Mark.PenStyle));
+            }
+        }
+
+        private void ႤႠႭ(IList<UIElement> elements)
+        {
+            new ArtTextView(RulerRenderer.CreateLabel(this.Mark, this.Placement), this.CanvasFinder, this.Placement).AppendShapes(elements);
         }
 
         private static IImGearPoint GetLabelPosition(ImGearARTRuler ruler, Drawing2.ArtPlacement placement)

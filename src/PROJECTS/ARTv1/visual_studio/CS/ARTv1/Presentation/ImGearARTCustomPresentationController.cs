@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
 using ImageGear.Core;
+using Drawing;
+using Drawing2;
 
 namespace ImageGear.ART
 {

@@ -1,3 +1,6 @@
+using Drawing;
+using Drawing2;
+
 namespace ImageGear.ART
 {
     /// <summary>
@@ -10,6 +13,12 @@ namespace ImageGear.ART
 
         private CalloutView resolution;
         private ArtPlacement imageZone;
+
+        internal ImGearARTPresentationState(CalloutView resolution, ArtPlacement image)
+        {
+            this.resolution = resolution;
+            this.imageZone = image;
+        }
 
         //*************************************************************************
         //Properties

@@ -1,0 +1,15 @@
+using ImageGear.Core;
+
+namespace CalloutHitTesting
+{
+    internal static class PointMath
+    {
+        /// <summary>
+        /// The point at the given offset.
+        /// </summary>
+        public static IImGearPoint Ⴐ(int x, int y)
+        {
+            return new ImGearPoint(x, y);
+        }
+    }
+}
