@@ -19,6 +19,7 @@ namespace ImageGear.Display
             _imGearPageDisplay.Channels.Annotations = settings.DrawAnnotations;
             Helper.AnnotationScaleSettings = settings.AnnotationScaleSettings;
 
+            // The surface takes the view's own client area, so one device pixel is one surface unit (size ratio 1).
             ImGearRectangle area = surface.Area;
             if (surface is PageCanvasView)
             {
