@@ -116,7 +116,7 @@ namespace ImageGear.ART
             string fontName, float fontSize, ImGearARTFontStyles fontStyle, ImGearARTCallout callout, string actualText)
             : base(bounds)
         {
-            Text = text; Color = color; TextType = textType; Opacity = opacity; BackgroundColor = backgroundColor;
+            Text = text; Color = color; Opacity = opacity; BackgroundColor = backgroundColor;
             Border = border; FontDisablePPM = fontDisablePPM; BackgroundOpacity = backgroundOpacity; FontName = fontName;
             FontSize = fontSize; FontStyleART = fontStyle; Callout = callout; this.actualText = actualText;
         }
@@ -126,7 +126,6 @@ namespace ImageGear.ART
         public string Text { get; set; }
         /// <summary>The text as shown: <see cref="Text"/> unless another was given.</summary>
         public string ActualText { get { return actualText ?? Text; } }
-        public ImGearARTTextType TextType { get; set; }
         public int BackgroundOpacity { get; set; }
         public bool FontDisablePPM { get; set; }
         public string FontName { get; set; }

@@ -80,9 +80,8 @@ namespace ImageGear.Display
         }
         public ImGearPageDisplay(ImGearPage page) : this() { Page = page; }
         public ImGearPageDisplay(ImGearPage page, ImGearAnnotationPage artPage) : this(page) { ARTPage = artPage; }
-        public ImGearPageDisplay(ImGearPage page, string name) : this(page) { Name = name; }
+        public ImGearPageDisplay(ImGearPage page, string name) : this(page) { }
 
-        public string Name { get; private set; }
         public IImGearAntiAlias AntiAliasing { get; private set; }
         public IImGearColorAntiAlias ColorAntiAliasing { get; private set; }
         public IImGearResample Resampling { get; private set; }

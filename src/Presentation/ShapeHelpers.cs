@@ -788,8 +788,10 @@ namespace Drawing.Geometry
 
             private double[] SolveLinearEquation(double[] coefficients)
             {
+                // The one root, twice: the caller reads two roots and takes equal ones as one.
                 return new double[]
                 {
+                    -coefficients[2] / (2.0 * coefficients[1]),
                     -coefficients[2] / (2.0 * coefficients[1])
                 };
             }

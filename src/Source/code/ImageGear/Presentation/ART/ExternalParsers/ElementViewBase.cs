@@ -7,15 +7,15 @@ namespace Drawing.Rendering
     /// </summary>
     internal class ElementViewBase
     {
+        private readonly ElementContext node;
+        private readonly ImGearRectangle pageRect;
+        private readonly ImGearOrientationModes mode;
+
         public ElementViewBase(ElementContext node, ImGearRectangle pageRect, ImGearOrientationModes mode)
         {
-            Context = node;
-            PageRectangle = pageRect;
-            Orientation = mode;
+            this.node = node;
+            this.pageRect = pageRect;
+            this.mode = mode;
         }
-
-        public ElementContext Context { get; private set; }
-        public ImGearRectangle PageRectangle { get; private set; }
-        public ImGearOrientationModes Orientation { get; private set; }
     }
 }
