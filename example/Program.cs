@@ -46,7 +46,7 @@ namespace ImageGear19.Presentation.Example
             text.Border = new ImGearARTBorder(1, new ImGearRGBQuad(0, 0, 160));
             text.Callout = new ImGearARTCallout(ImGearARTCalloutType.Straight, -40, 90);
             artPage.AddMark(text);
-            artPage.AddMark(new ImGearARTRuler(new ImGearPoint(40, 240), new ImGearPoint(360, 240), new ImGearRGBQuad(0, 120, 0)) { Label = "%d px" });
+            artPage.AddMark(new ImGearARTRuler(new ImGearPoint(40, 240), new ImGearPoint(360, 240), new ImGearRGBQuad(0, 120, 0)) { Label = "px" });
 
             ImGearPresentationPageDisplay display = new ImGearPresentationPageDisplay(page, artPage);
             Canvas canvas = new Canvas { ClipToBounds = true };
