@@ -70,7 +70,7 @@ namespace Drawing.Rendering
             ImGearARTPage artPage = display.ARTPage as ImGearARTPage;
             if (artPage != null)
             {
-                NamedCanvasFinder canvasView = CreateView(view, true);
+                NamedCanvasFinder canvasView = CreateView(view, false);
                 canvasView.ScrollableView = pageView;
                 IList<ImGearARTMark> marks = artPage.Marks;
                 for (int index = marks.Count - 1; index >= 0; index--)

@@ -104,6 +104,10 @@ namespace CalloutHitTesting
 
             if (text.Callout == null)
             {
+                if (text.Border == null)
+                {
+                    return ImGearARTMarkHitTest.Outside;
+                }
                 Point[] outline = new Point[]
                 {
                     new Point(text.Bounds.Left, text.Bounds.Top),
@@ -112,7 +116,7 @@ namespace CalloutHitTesting
                     new Point(text.Bounds.Left, text.Bounds.Bottom),
                     new Point(text.Bounds.Left, text.Bounds.Top)
                 };
-                ShapeHelpers.HandleState borderTest = new ShapeHelpers.HandleState(new Point(point.X, point.Y), outline, text.Width);
+                ShapeHelpers.HandleState borderTest = new ShapeHelpers.HandleState(new Point(point.X, point.Y), outline, text.Border.Width);
                 if (borderTest.IsHit())
                 {
                     return ImGearARTMarkHitTest.OnBorder;
@@ -184,7 +188,7 @@ namespace CalloutHitTesting
 
             Point hitPoint = new Point(point.X, point.Y);
             Point[] wedgePoints = new Point[] { handles[1], tip, handles[2] };
-            ShapeHelpers.HandleState edgeTest = new ShapeHelpers.HandleState(hitPoint, wedgePoints, (text.Callout.Line == null) ? text.Width : text.Callout.Line.Width);
+            ShapeHelpers.HandleState edgeTest = new ShapeHelpers.HandleState(hitPoint, wedgePoints, outlineWidth);
             if (edgeTest.IsHit())
             {
                 return ImGearARTMarkHitTest.OnBorder;

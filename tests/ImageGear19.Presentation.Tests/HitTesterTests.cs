@@ -86,7 +86,8 @@ namespace ImageGear19.Presentation.Tests
             Assert.Equal(ImGearARTMarkHitTest.Inside, new PolygonHitTester(Device(40, 40), polygon, view, Placement()).HitTest());
             Assert.Equal(ImGearARTMarkHitTest.Outside, new PolygonHitTester(Device(70, 70), polygon, view, Placement()).HitTest());
             polygon.Border = new ImGearARTBorder(4, Red);
-            Assert.Equal(ImGearARTMarkHitTest.Inside, new PolygonHitTester(Device(60, 60), polygon, view, Placement()).HitTest());
+            // Just outside the closing edge from (10, 50) back to (10, 10), within the border's reach.
+            Assert.Equal(ImGearARTMarkHitTest.Inside, new PolygonHitTester(Device(16, 60), polygon, view, Placement()).HitTest());
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace HitTesting
 
         private void ApplyCalloutPen(Shape shape)
         {
-            ApplyBorder(shape, Mark.Callout.Line ?? Mark.Border ?? new ImGearARTBorder(1, Mark.Color));
+            ApplyBorder(shape, Mark.Callout.Line ?? Mark.Border);
         }
 
         private void ႷႰ(Canvas canvas, Point[] points)

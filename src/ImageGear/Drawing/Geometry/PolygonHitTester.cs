@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using ImageGear.ART;
 using ImageGear.Core;
@@ -39,6 +40,9 @@ namespace Drawing.Geometry
             if (polygon.Border != null)
             {
                 width = polygon.Border.Width;
+                // The border runs on from the last point back to the first.
+                Array.Resize(ref points, points.Length + 1);
+                points[points.Length - 1] = points[0];
                 border = new ShapeHelpers.HandleState(location, points, width);
                 if (border.IsHit())
                 {
