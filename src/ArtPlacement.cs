@@ -87,9 +87,11 @@ namespace Drawing2
             return scale == 0 ? 0 : Math.Abs(length) / scale;
         }
 
+        /// <summary>A length in whole device pixels; one that is not zero in the image stays at least one.</summary>
         public int ToDevice(int length)
         {
-            return (int)Math.Round(ToDevice((double)length));
+            int placed = (int)Math.Round(ToDevice((double)length));
+            return length == 0 ? placed : Math.Max(placed, 1);
         }
 
         public int ToImage(int length)

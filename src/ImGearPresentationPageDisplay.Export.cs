@@ -27,12 +27,12 @@ namespace ImageGear.Display
                 return;
             }
 
-            if (pageView == null)
+            if (pageView == null && Page != null)
             {
-                // No view state to draw: the bitmap takes the page as it is.
-                if (settings.DrawImage && Page != null)
-                    surface.RenderPage(Page);
-                return;
+                // No view: the canvas takes the page as oriented, as Export() sizes its canvas.
+                int width, height;
+                GetTransformMatrix(Page.DIB.Width, Page.DIB.Height, Page.Orientation.Value, out width, out height);
+                area = new ImGearRectangle(width, height);
             }
 
             Canvas canvas = new Canvas();

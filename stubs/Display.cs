@@ -2,6 +2,7 @@
 // published with this library. It keeps zoom, scroll, layout and LUT state and converts image and
 // device coordinates from that state; it does not render.
 using System;
+using System.ComponentModel;
 using ImageGear.ART;
 using ImageGear.Core;
 
@@ -17,7 +18,12 @@ namespace ImageGear.Display
     public interface IImGearResample { }
     public interface IImGearBackground { }
     public interface IImGearDICOMDisplaySettings { }
-    public interface IImGearContrastSettings { }
+    public interface IImGearContrastSettings
+    {
+        double Contrast { get; }
+        double Brightness { get; }
+        double Gamma { get; }
+    }
     public interface IImGearOrientation { }
     public class ImGearMultichannelLUT { }
 
@@ -62,12 +68,17 @@ namespace ImageGear.Display
         public double Vertical { get; set; }
     }
 
-    public class ImGearPageDisplay
+    public class ImGearPageDisplay : INotifyPropertyChanged
     {
         private ImGearLayout layout = new ImGearLayout { FitMode = ImGearFitModes.FitToWindow, UseImageResolution = true };
         private double zoomX = 1, zoomY = 1;
         private int scrollX, scrollY;
-        private IImGearContrastSettings contrastSettings;
+        private ImGearPage page;
+        private ImGearAnnotationPage artPage;
+        private ImGearMultichannelLUT lut;
+        private IImGearDICOMDisplaySettings dicomDisplaySettings;
+        private ImGearDisplayChannels channels;
+        private double contrast, brightness, gamma;
 
         public ImGearPageDisplay()
         {
@@ -88,17 +99,27 @@ namespace ImageGear.Display
         public IImGearBackground Background { get; private set; }
         public IImGearLayout Layout { get { return layout; } }
 
-        public ImGearPage Page { get; set; }
-        public ImGearAnnotationPage ARTPage { get; set; }
-        public ImGearMultichannelLUT LUT { get; set; }
-        public IImGearDICOMDisplaySettings DICOMDisplaySettings { get; set; }
-        public ImGearDisplayChannels Channels { get; private set; }
+        // Each setter tells bound properties of the change; a new page also brings its orientation.
+        public ImGearPage Page { get { return page; } set { Set(ref page, value, nameof(Page), nameof(Orientation)); } }
+        public ImGearAnnotationPage ARTPage { get { return artPage; } set { Set(ref artPage, value, nameof(ARTPage)); } }
+        public ImGearMultichannelLUT LUT { get { return lut; } set { Set(ref lut, value, nameof(LUT)); } }
+        public IImGearDICOMDisplaySettings DICOMDisplaySettings { get { return dicomDisplaySettings; } set { Set(ref dicomDisplaySettings, value, nameof(DICOMDisplaySettings)); } }
+        public ImGearDisplayChannels Channels { get { return channels; } private set { Set(ref channels, value, nameof(Channels)); } }
         public IImGearOrientation Orientation { get { return Page == null ? null : Page.Orientation; } }
-        public double Contrast { get; set; }
-        public double Brightness { get; set; }
-        public double Gamma { get; set; }
+        public double Contrast { get { return contrast; } set { Set(ref contrast, value, nameof(Contrast)); } }
+        public double Brightness { get { return brightness; } set { Set(ref brightness, value, nameof(Brightness)); } }
+        public double Gamma { get { return gamma; } set { Set(ref gamma, value, nameof(Gamma)); } }
 
         public event EventHandler PageScrolled;
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void Set<T>(ref T field, T value, params string[] names)
+        {
+            field = value;
+            if (PropertyChanged != null)
+                foreach (string name in names)
+                    PropertyChanged(this, new PropertyChangedEventArgs(name));
+        }
 
         #region Layout and zoom
 
@@ -171,8 +192,15 @@ namespace ImageGear.Display
         public void ZoomToRectangle(IImGearScrollableView view, ImGearRectangle rect)
         {
             ImGearRectangle area = GetArea(view, null);
+            // The rectangle's sides as they lie on the device.
+            double width = rect.Width, height = rect.Height * ResolutionRatio;
+            if (SwapsSides(OrientationMode))
+            {
+                width = height;
+                height = rect.Width;
+            }
             layout.FitMode = ImGearFitModes.None;
-            zoomX = zoomY = Math.Min((double)area.Width / rect.Width, (double)area.Height / rect.Height);
+            zoomX = zoomY = Math.Min(area.Width / width, area.Height / height);
             ScrollTo(view, rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
         }
 
@@ -182,16 +210,23 @@ namespace ImageGear.Display
 
         public ImGearScrollInfo GetScrollInfo(IImGearScrollableView view)
         {
-            ImGearRectangle area = GetArea(view, null);
+            return GetScrollInfo(GetArea(view, null));
+        }
+
+        /// <summary>The scroll range the current zoom gives, and the position kept within it.</summary>
+        private ImGearScrollInfo GetScrollInfo(ImGearRectangle area)
+        {
             double zx, zy, width, height;
             GetZoom(area, out zx, out zy);
             GetOrientedSize(out width, out height);
+            int maxX = Math.Max(0, (int)Math.Ceiling(width * zx) - area.Width);
+            int maxY = Math.Max(0, (int)Math.Ceiling(height * zy) - area.Height);
             return new ImGearScrollInfo
             {
-                HorizontalPosition = scrollX,
-                VerticalPosition = scrollY,
-                HorizontalMaximum = Math.Max(0, (int)Math.Ceiling(width * zx) - area.Width),
-                VerticalMaximum = Math.Max(0, (int)Math.Ceiling(height * zy) - area.Height),
+                HorizontalPosition = Math.Min(scrollX, maxX),
+                VerticalPosition = Math.Min(scrollY, maxY),
+                HorizontalMaximum = maxX,
+                VerticalMaximum = maxY,
             };
         }
 
@@ -226,7 +261,8 @@ namespace ImageGear.Display
             ImGearRectangle area = GetArea(view, null);
             ImGearDoublePoint[] point = { new ImGearDoublePoint(x, y) };
             ConvertImageToDevice(view, null, point);
-            SetScroll(GetScrollInfo(view), (int)Math.Round(point[0].X - area.Left + scrollX - area.Width / 2.0), (int)Math.Round(point[0].Y - area.Top + scrollY - area.Height / 2.0));
+            ImGearScrollInfo scroll = GetScrollInfo(area);
+            SetScroll(scroll, (int)Math.Round(point[0].X - area.Left + scroll.HorizontalPosition - area.Width / 2.0), (int)Math.Round(point[0].Y - area.Top + scroll.VerticalPosition - area.Height / 2.0));
             return GetScrollInfo(view);
         }
 
@@ -251,7 +287,8 @@ namespace ImageGear.Display
                 default: ox = x; oy = y; break;
             }
             GetZoom(area, out zx, out zy);
-            return new ImGearDoublePoint(ox * zx - scrollX + area.Left, oy * zy - scrollY + area.Top);
+            ImGearScrollInfo scroll = GetScrollInfo(area);
+            return new ImGearDoublePoint(ox * zx - scroll.HorizontalPosition + area.Left, oy * zy - scroll.VerticalPosition + area.Top);
         }
 
         private ImGearDoublePoint DeviceToImage(ImGearRectangle area, double x, double y)
@@ -259,7 +296,8 @@ namespace ImageGear.Display
             double w = Page == null ? 0 : Page.DIB.Width, ratio = ResolutionRatio, h = Page == null ? 0 : Page.DIB.Height * ratio;
             double zx, zy, ix, iy;
             GetZoom(area, out zx, out zy);
-            double ox = (x - area.Left + scrollX) / zx, oy = (y - area.Top + scrollY) / zy;
+            ImGearScrollInfo scroll = GetScrollInfo(area);
+            double ox = (x - area.Left + scroll.HorizontalPosition) / zx, oy = (y - area.Top + scroll.VerticalPosition) / zy;
             switch (OrientationMode)
             {
                 case ImGearOrientationModes.TOP_RIGHT: ix = w - ox; iy = oy; break;
@@ -318,7 +356,11 @@ namespace ImageGear.Display
         public void UpdateLUT(ImGearMultichannelLUT colorLUT, IImGearContrastSettings contrastSettings)
         {
             LUT = colorLUT;
-            this.contrastSettings = contrastSettings;
+            if (contrastSettings == null)
+                return;
+            Contrast = contrastSettings.Contrast;
+            Brightness = contrastSettings.Brightness;
+            Gamma = contrastSettings.Gamma;
         }
 
         /// <summary>Copies the page, settings, zoom and scroll state of another display.</summary>
@@ -331,7 +373,6 @@ namespace ImageGear.Display
             Contrast = other.Contrast;
             Brightness = other.Brightness;
             Gamma = other.Gamma;
-            contrastSettings = other.contrastSettings;
             layout = new ImGearLayout { FitMode = other.layout.FitMode, UseImageResolution = other.layout.UseImageResolution };
             Channels = new ImGearDisplayChannels { Image = other.Channels.Image, Annotations = other.Channels.Annotations };
             zoomX = other.zoomX; zoomY = other.zoomY;
