@@ -8,7 +8,7 @@ namespace Drawing2
     /// Places marks between image and device coordinates through the core page display,
     /// for one view or drawing surface.
     /// </summary>
-    internal class ArtPlacement
+    public class ArtPlacement
     {
         /// <summary>Pixels per inch of the display.</summary>
         public const double StandardDisplayDpi = 96.0;

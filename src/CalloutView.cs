@@ -3,7 +3,7 @@ namespace Drawing
     /// <summary>
     /// The view a mark is drawn in and hit-tested against.
     /// </summary>
-    internal class CalloutView
+    public class CalloutView
     {
         private readonly bool showHandles;
 

@@ -164,7 +164,7 @@ namespace ImageGear19.Presentation.Tests
             Assert.Same(controller, found);
             Assert.Equal(ImGearARTMarkHitTest.Handle, found.ProbeHitTest(mark, view, Placement(), Device(5, 6)));
             Assert.Equal(Device(5, 6), controller.Point);
-            Assert.NotNull(controller.State);
+            Assert.Same(view, controller.State.Resolution);
             Assert.Null(ImGearARTCustomPresentationController.GetCustomController("unregistered"));
         }
 

@@ -251,7 +251,7 @@ namespace HitTesting
 
             var formatted = new FormattedText(textBlock.Text, System.Globalization.CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(textBlock.FontFamily, textBlock.FontStyle, textBlock.FontWeight, textBlock.FontStretch), textBlock.FontSize, textBlock.Foreground);
             formatted.MaxTextWidth = area.Width;
-            formatted.Trimming = ((text.TextTrimming == ImageGear.ART.ImGearARTTextTrimming.EllipsisCharacter) ? TextTrimming.WordEllipsis : TextTrimming.None);
+            formatted.Trimming = ((text.TextTrimming == ImageGear.ART.ImGearARTTextTrimming.EllipsisCharacter) ? TextTrimming.CharacterEllipsis : TextTrimming.None);
 
             int width = ((formatted.Width <= (double)area.Width) ? ((int)formatted.Width) + 1 : area.Width);
             int height;

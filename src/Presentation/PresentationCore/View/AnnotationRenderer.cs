@@ -197,7 +197,7 @@ namespace Drawing.Rendering
           gearArtMarkHitTest = ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
         }
       }
-      else if (view.Ⴜ() && gearArtMarkHitTest != ImGearARTMarkHitTest.Handle)
+      else if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
       return gearArtMarkHitTest;
     }

@@ -95,7 +95,7 @@ namespace Drawing.Rendering
                 {
                     colors = new List<Color>();
                     for (index = 0; index < 256; index++)
-                        colors.Add(Color.FromRgb(data[paletteOffset + index * 4], data[paletteOffset + index * 4 + 1], data[paletteOffset + index * 4 + 2]));
+                        colors.Add(Color.FromRgb(data[paletteOffset + index * 4 + 2], data[paletteOffset + index * 4 + 1], data[paletteOffset + index * 4]));
 
                     palette = new BitmapPalette(colors);
                     format = PixelFormats.Indexed8;

@@ -38,14 +38,17 @@ namespace ImageGear.ART
         /// </summary>
         public static ImGearARTCustomPresentationController GetCustomController(string userType)
         {
-            // If the custom controller table doesn't contain the key then return nothing.
-            if(ControllersTable.ContainsKey(userType) == false)
+            lock (ControllersTable)
             {
-                return null;
-            }
+                // If the custom controller table doesn't contain the key then return nothing.
+                if(ControllersTable.ContainsKey(userType) == false)
+                {
+                    return null;
+                }
 
-            // return the custom controller associated with the key upstream object
-            return ControllersTable[userType];
+                // return the custom controller associated with the key upstream object
+                return ControllersTable[userType];
+            }
         }
 
         /// <summary>

@@ -26,13 +26,13 @@ namespace ImageGear.ART
         /// <summary>
         /// returns the resolution of the device being used
         /// </summary>
-        private CalloutView Resolution
+        public CalloutView Resolution
         {
             get
             {
                 return resolution;
             }
-            set
+            private set
             {
                 resolution = value;
             }
@@ -41,13 +41,13 @@ namespace ImageGear.ART
         /// <summary>
         /// returns the image zone currently in use
         /// </summary>
-        private ArtPlacement ImageZone
+        public ArtPlacement ImageZone
         {
             get
             {
                 return imageZone;
             }
-            set
+            private set
             {
                 imageZone = value;
             }
