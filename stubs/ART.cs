@@ -247,7 +247,7 @@ namespace ImageGear.ART
         public override ImGearRectangle Bounds { get { return BoundsOf(new[] { StartPoint, HeadPoint, EndPoint }); } }
 
         /// <summary>The direction of line[0] to line[1], in degrees from 0 to 360, clockwise on the image.</summary>
-        public static double Ⴗ(ImGearARTProtractor protractor, ImGearPoint[] line)
+        public static double GetLineAngle(ImGearARTProtractor protractor, ImGearPoint[] line)
         {
             double angle = Math.Atan2(line[1].Y - line[0].Y, line[1].X - line[0].X) * 180 / Math.PI;
             return angle < 0 ? angle + 360 : angle;

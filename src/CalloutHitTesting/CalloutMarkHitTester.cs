@@ -38,7 +38,7 @@ namespace CalloutHitTesting
                 textBlock.Width = double.NaN;
                 textBlock.Height = double.NaN;
                 ArtTextView.ArrangeTextElement(textBlock, textBlock, text, placement);
-                ImGearOrientation orientation = ImGearOrientation.ႠႰ(placement.GetOrientation(), text.Orientation);
+                ImGearOrientation orientation = ImGearOrientation.Compose(placement.GetOrientation(), text.Orientation);
                 IImGearRectangle textRect = null;
                 int width = (int)textBlock.Width + 1;
                 int height = (int)textBlock.Height + 1;
@@ -124,7 +124,7 @@ namespace CalloutHitTesting
                 return ImGearARTMarkHitTest.Outside;
             }
 
-            IImGearPoint calloutOffset = PointMath.Ⴐ(text.Callout.X, text.Callout.Y);
+            IImGearPoint calloutOffset = PointMath.ToPoint(text.Callout.X, text.Callout.Y);
             Point tip = new Point();
             tip.X = calloutOffset.X + bounds.Left;
             tip.Y = calloutOffset.Y + bounds.Top;

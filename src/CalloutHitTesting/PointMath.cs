@@ -7,7 +7,7 @@ namespace CalloutHitTesting
         /// <summary>
         /// The point at the given offset.
         /// </summary>
-        public static IImGearPoint Ⴐ(int x, int y)
+        public static IImGearPoint ToPoint(int x, int y)
         {
             return new ImGearPoint(x, y);
         }

@@ -15,7 +15,7 @@ namespace Drawing
         /// <summary>
         /// Whether the view shows the selection handles of its marks.
         /// </summary>
-        public bool Ⴜ()
+        public bool ShowsHandles()
         {
             return showHandles;
         }

@@ -105,7 +105,7 @@ namespace Drawing2
         }
 
         /// <summary>A font size in points of the image, in device pixels at the given dpi.</summary>
-        public double Ⴀ(float size, double dpi)
+        public double FontSizeToDevice(float size, double dpi)
         {
             return ToDevice(size * dpi / StandardImageDpi);
         }

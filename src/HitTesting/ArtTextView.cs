@@ -75,19 +75,19 @@ namespace HitTesting
             ApplyBorder(shape, Mark.Callout.Line ?? Mark.Border);
         }
 
-        private void ႷႰ(Canvas canvas, Point[] points)
+        private void AddOutline(Canvas canvas, Point[] points)
         {
             Polyline outline = new Polyline { Points = new PointCollection(points) };
             ApplyCalloutPen(outline);
-            ႷႨ(canvas, outline);
+            AddShape(canvas, outline);
         }
 
-        private void ႷႼ(Canvas canvas, Point[] points)
+        private void AddClosingOutline(Canvas canvas, Point[] points)
         {
-            ႷႰ(canvas, points);
+            AddOutline(canvas, points);
         }
 
-        private void ႷႨ(Canvas canvas, Shape shape)
+        private void AddShape(Canvas canvas, Shape shape)
         {
             calloutElements.Add(shape);
         }
@@ -103,12 +103,12 @@ namespace HitTesting
                     points[index] = polygon.Points[index];
                 }
 
-                ႷႰ(canvas, points);
-                ႷႼ(canvas, new[] { polygon.Points[0], polygon.Points[polygon.Points.Count - 1], polygon.Points[polygon.Points.Count - 2] });
+                AddOutline(canvas, points);
+                AddClosingOutline(canvas, new[] { polygon.Points[0], polygon.Points[polygon.Points.Count - 1], polygon.Points[polygon.Points.Count - 2] });
             }
             else
             {
-                ႷႨ(canvas, shape);
+                AddShape(canvas, shape);
             }
         }
 
@@ -151,7 +151,7 @@ namespace HitTesting
 
         private static void ApplyFont(TextBlock textBlock, ImGearARTText text, ArtPlacement placement)
         {
-            textBlock.FontSize = text.FontDisablePPM ? text.FontSize * (ArtPlacement.StandardDisplayDpi / ArtPlacement.StandardImageDpi) : placement.Ⴀ(text.FontSize, ArtPlacement.StandardDisplayDpi);
+            textBlock.FontSize = text.FontDisablePPM ? text.FontSize * (ArtPlacement.StandardDisplayDpi / ArtPlacement.StandardImageDpi) : placement.FontSizeToDevice(text.FontSize, ArtPlacement.StandardDisplayDpi);
             textBlock.FontFamily = new FontFamily(text.FontName);
 
             if (((int)text.FontStyleART & 1) == 1)
@@ -323,7 +323,7 @@ namespace HitTesting
 
         public static void ArrangeTextElement(FrameworkElement element, TextBlock textBlock, ImGearARTText text, ArtPlacement placement)
         {
-            Core.ImGearOrientation orientation = Core.ImGearOrientation.ႠႰ(placement.GetOrientation(), text.Orientation);
+            Core.ImGearOrientation orientation = Core.ImGearOrientation.Compose(placement.GetOrientation(), text.Orientation);
             bool keepSize;
 
             if (IsRotatedOrientation(placement.GetOrientation()))

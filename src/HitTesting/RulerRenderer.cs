@@ -66,12 +66,12 @@ namespace HitTesting
 
         protected override object BuildElements(IList<UIElement> elements)
         {
-            this.ႤႠႠ(elements);
-            this.ႤႠႭ(elements);
+            this.AddTickLines(elements);
+            this.AddLabel(elements);
             return null;
         }
 
-        private void ႤႠႠ(IList<UIElement> elements)
+        private void AddTickLines(IList<UIElement> elements)
         {
             foreach (ImGearPoint[] segment in RulerRenderer.ComputeTickPoints(this.Mark, this.Placement))
             {
@@ -79,7 +79,7 @@ namespace HitTesting
             }
         }
 
-        private void ႤႠႭ(IList<UIElement> elements)
+        private void AddLabel(IList<UIElement> elements)
         {
             new ArtTextView(RulerRenderer.CreateLabel(this.Mark, this.Placement), this.CanvasFinder, this.Placement).AppendShapes(elements);
         }

@@ -205,13 +205,13 @@ namespace Drawing.Geometry
             line[0].Y = protractor.HeadPoint.Y;
             line[1].X = protractor.StartPoint.X;
             line[1].Y = protractor.StartPoint.Y;
-            double startAngle = ImGearARTProtractor.Ⴗ(protractor, line);
+            double startAngle = ImGearARTProtractor.GetLineAngle(protractor, line);
 
             line[0].X = protractor.HeadPoint.X;
             line[0].Y = protractor.HeadPoint.Y;
             line[1].X = protractor.EndPoint.X;
             line[1].Y = protractor.EndPoint.Y;
-            double endAngle = ImGearARTProtractor.Ⴗ(protractor, line);
+            double endAngle = ImGearARTProtractor.GetLineAngle(protractor, line);
 
             angle = startAngle - endAngle;
             if (angle < 0)

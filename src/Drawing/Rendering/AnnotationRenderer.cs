@@ -80,7 +80,7 @@ namespace Drawing.Rendering
 
     public void Draw(ImGearARTText mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new ArtTextView(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new ArtTextView(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     private Canvas FindCanvas(Canvas parent, string name)
@@ -112,47 +112,47 @@ namespace Drawing.Rendering
 
     public void Draw(ImGearARTPolygon mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new PolygonRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new PolygonRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTPolyline mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new PolylineRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new PolylineRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTLine mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new LineVisualBuilder(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new LineVisualBuilder(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTEllipse mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new EllipseArtBinding(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new EllipseArtBinding(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTRuler mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new RulerRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new RulerRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTPolyRuler mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new PolyRulerRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new PolyRulerRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTProtractor mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new ProtractorRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new ProtractorRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTPoint mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new PointRenderer(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new PointRenderer(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTCurve mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new CurvePointConverter(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new CurvePointConverter(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     public void Draw(ImGearARTCustomMark mark, CalloutView view, Drawing2.ArtPlacement placement)
@@ -168,7 +168,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new LineHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
       return gearArtMarkHitTest;
     }
@@ -177,7 +177,7 @@ namespace Drawing.Rendering
     {
       if (this.measureTextBlock == null)
         this.measureTextBlock = new TextBlock();
-      if (view.Ⴜ() && mark.Callout != null)
+      if (view.ShowsHandles() && mark.Callout != null)
       {
         ImGearPoint imGearPoint = new ImGearPoint((int) point.X, (int) point.Y);
         IImGearPoint calloutPoint = (IImGearPoint) new ImGearPoint(mark.Callout.X + ((ImGearARTMark) mark).Bounds.Left, mark.Callout.Y + ((ImGearARTMark) mark).Bounds.Top);
@@ -190,14 +190,14 @@ namespace Drawing.Rendering
         gearArtMarkHitTest = new CalloutMarkHitTester(point, mark, this.measureTextBlock, view, placement).HitTest();
       if (!checkHandles)
       {
-        if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+        if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         {
           IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
           ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
-          gearArtMarkHitTest = ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+          gearArtMarkHitTest = HitTestImageBoundsHandles(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
         }
       }
-      else if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      else if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
       return gearArtMarkHitTest;
     }
@@ -205,13 +205,13 @@ namespace Drawing.Rendering
     public ImGearARTMarkHitTest HitTest(ImGearARTEllipse mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
     {
       ImGearARTMarkHitTest gearArtMarkHitTest = new EllipseHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
-      if (!view.Ⴜ() || gearArtMarkHitTest != ImGearARTMarkHitTest.Inside)
+      if (!view.ShowsHandles() || gearArtMarkHitTest != ImGearARTMarkHitTest.Inside)
         return gearArtMarkHitTest;
       if (!checkHandles)
       {
         IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
         ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
-        return ႥႣ(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+        return HitTestImageBoundsHandles(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
       }
       return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
     }
@@ -221,7 +221,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new PolygonHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestHandles(mark.Points, point, placement);
       return gearArtMarkHitTest;
     }
@@ -231,7 +231,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new PolylineHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestHandles(mark.Points, point, placement);
       return gearArtMarkHitTest;
     }
@@ -241,7 +241,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new RectangleHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
       return gearArtMarkHitTest;
     }
@@ -251,7 +251,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new RulerHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
       return gearArtMarkHitTest;
     }
@@ -261,7 +261,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new PolyRulerHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestHandles(mark.Points, point, placement);
       return gearArtMarkHitTest;
     }
@@ -271,7 +271,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new ProtractorHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestEndpointHandles(mark.StartPoint, mark.EndPoint, point, placement);
       return gearArtMarkHitTest;
     }
@@ -281,7 +281,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new PointMarkHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
       return gearArtMarkHitTest;
     }
@@ -291,7 +291,7 @@ namespace Drawing.Rendering
       ImGearARTMarkHitTest gearArtMarkHitTest = new CurveHitTester(point, mark, (NamedCanvasFinder) view, placement).HitTest();
       if (!checkHandles)
         return gearArtMarkHitTest;
-      if (view.Ⴜ() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
+      if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         return this.HitTestHandles(mark.Points, point, placement);
       return gearArtMarkHitTest;
     }
@@ -370,7 +370,7 @@ namespace Drawing.Rendering
 
     public void Draw(ImGearARTRectangle mark, CalloutView view, Drawing2.ArtPlacement placement)
     {
-      new RectangleVisualBuilder(mark, (NamedCanvasFinder) view, placement).ႤႤႳ();
+      new RectangleVisualBuilder(mark, (NamedCanvasFinder) view, placement).Render();
     }
 
     /// <summary>
@@ -379,7 +379,7 @@ namespace Drawing.Rendering
     public void DrawPlaceholder(CalloutView view, Drawing2.ArtPlacement placement, ImGearRectangle pageBounds)
     {
       ImGearOrientationModes upright = ImGearOrientationModes.TOP_LEFT;
-      while (ImGearOrientation.ႠႰ(placement.GetOrientation(), upright).Value != ImGearOrientationModes.TOP_LEFT)
+      while (ImGearOrientation.Compose(placement.GetOrientation(), upright).Value != ImGearOrientationModes.TOP_LEFT)
         upright++;
       new GridOverlay(((NamedCanvasFinder) view).Canvas, placement, view, pageBounds, upright).Render();
     }
@@ -387,7 +387,7 @@ namespace Drawing.Rendering
     /// <summary>
     /// Handle if the image point lies on one of the eight handles of the bounds, else Inside.
     /// </summary>
-    private static ImGearARTMarkHitTest ႥႣ(ImGearRectangle bounds, ImGearPoint imagePoint, int handleSize)
+    private static ImGearARTMarkHitTest HitTestImageBoundsHandles(ImGearRectangle bounds, ImGearPoint imagePoint, int handleSize)
     {
       int[] xs = new int[3] { bounds.Left, bounds.Left + bounds.Width / 2, bounds.Right };
       int[] ys = new int[3] { bounds.Top, bounds.Top + bounds.Height / 2, bounds.Bottom };
@@ -477,7 +477,7 @@ namespace Drawing.Rendering
 
       private void DrawLabel()
       {
-        new ArtTextView(new ImGearARTText(this.labelBounds, TertiaryStringTable.GetTertiaryString(1292982930), (IImGearRGBQuad) new ImGearRGBQuad(200)){FontDisablePPM = true, FontName = SecondaryStringTable.GetSecondaryString(1292982931), FontSize = 16f, AlignmentH = ImGearAlignmentHModes.Center, AlignmentV = ImGearAlignmentVModes.Bottom, Orientation = this.orientation}, (NamedCanvasFinder) this.view, this.placement).ႤႤႳ();
+        new ArtTextView(new ImGearARTText(this.labelBounds, TertiaryStringTable.GetTertiaryString(1292982930), (IImGearRGBQuad) new ImGearRGBQuad(200)){FontDisablePPM = true, FontName = SecondaryStringTable.GetSecondaryString(1292982931), FontSize = 16f, AlignmentH = ImGearAlignmentHModes.Center, AlignmentV = ImGearAlignmentVModes.Bottom, Orientation = this.orientation}, (NamedCanvasFinder) this.view, this.placement).Render();
       }
     }
   }

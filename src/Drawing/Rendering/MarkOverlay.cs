@@ -29,7 +29,7 @@ namespace Drawing.Rendering
         /// <summary>
         /// Draws the mark: builds its elements and puts them on the view's canvas.
         /// </summary>
-        public void ႤႤႳ()
+        public void Render()
         {
             Canvas canvas = CanvasFinder.Canvas;
             List<UIElement> elements = new List<UIElement>();
