@@ -70,10 +70,10 @@ namespace ImageGear.ART
         /// <summary>
         /// wrapper method used to call Draw on the childclass
         /// </summary>
-        internal void Render(ImGearARTCustomMark mark, CalloutView resolution, ArtPlacement image)
+        internal void Render(ImGearARTCustomMark mark, CalloutView view, ArtPlacement placement)
         {
             // Create a presentation state object
-            ImGearARTPresentationState presentationState = new ImGearARTPresentationState(resolution, image);
+            ImGearARTPresentationState presentationState = new ImGearARTPresentationState(view, placement);
 
             // call into custom draw method.
             this.Draw(mark, presentationState);
@@ -83,10 +83,10 @@ namespace ImageGear.ART
         /// <summary>
         /// wrapper method used to call HitTest on the childclass
         /// </summary>
-        internal ImGearARTMarkHitTest ProbeHitTest(ImGearARTCustomMark mark, CalloutView resolution, ArtPlacement image, ImGearDoublePoint devicePt)
+        internal ImGearARTMarkHitTest ProbeHitTest(ImGearARTCustomMark mark, CalloutView view, ArtPlacement placement, ImGearDoublePoint devicePt)
         {
             // Create a presentation state object
-            ImGearARTPresentationState presentationState = new ImGearARTPresentationState(resolution, image);
+            ImGearARTPresentationState presentationState = new ImGearARTPresentationState(view, placement);
 
             // call into custom hit test method.
             return this.HitTest(mark, presentationState, devicePt);

@@ -14,10 +14,10 @@ namespace ImageGear.ART
         private CalloutView resolution;
         private ArtPlacement imageZone;
 
-        internal ImGearARTPresentationState(CalloutView resolution, ArtPlacement image)
+        internal ImGearARTPresentationState(CalloutView resolution, ArtPlacement imageZone)
         {
             this.resolution = resolution;
-            this.imageZone = image;
+            this.imageZone = imageZone;
         }
 
         //*************************************************************************

@@ -45,17 +45,17 @@ namespace CalloutHitTesting
                 placement.ToDevice(text.Bounds);
 
                 bool swapSides;
-                if (ArtTextView.IsRotatedOrientation(placement.GetOrientation()) && ArtTextView.IsRotatedOrientation(text.Orientation))
+                if (ArtTextView.IsUprightOrientation(placement.GetOrientation()) && ArtTextView.IsUprightOrientation(text.Orientation))
                 {
                     swapSides = false;
                 }
-                else if (ArtTextView.IsRotatedOrientation(placement.GetOrientation()))
+                else if (ArtTextView.IsUprightOrientation(placement.GetOrientation()))
                 {
                     swapSides = true;
                 }
                 else
                 {
-                    swapSides = ArtTextView.IsRotatedOrientation(text.Orientation);
+                    swapSides = ArtTextView.IsUprightOrientation(text.Orientation);
                 }
 
                 if (swapSides)

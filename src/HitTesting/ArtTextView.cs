@@ -175,7 +175,7 @@ namespace HitTesting
             }
         }
 
-        public static bool IsRotatedOrientation(Core.ImGearOrientationModes orientation)
+        public static bool IsUprightOrientation(Core.ImGearOrientationModes orientation)
         {
             if (orientation == Core.ImGearOrientationModes.TOP_LEFT)
             {
@@ -326,13 +326,13 @@ namespace HitTesting
             Core.ImGearOrientation orientation = Core.ImGearOrientation.Compose(placement.GetOrientation(), text.Orientation);
             bool keepSize;
 
-            if (IsRotatedOrientation(placement.GetOrientation()))
+            if (IsUprightOrientation(placement.GetOrientation()))
             {
-                keepSize = IsRotatedOrientation(text.Orientation);
+                keepSize = IsUprightOrientation(text.Orientation);
             }
             else
             {
-                keepSize = !IsRotatedOrientation(text.Orientation);
+                keepSize = !IsUprightOrientation(text.Orientation);
             }
 
             Core.ImGearOrientationModes mode = orientation.Value;

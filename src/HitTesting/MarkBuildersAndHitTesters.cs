@@ -357,8 +357,8 @@ namespace HitTesting
                 pts[2] = doubles[i + 1];
                 pts[3] = ( i == doubles.Length - 2 ) ? doubles[i + 1] : doubles[i + 2];
 
-				var ht = new ShapeHelpers.CubicSpline( pts, offsetPoint, curve.Tension, width );
-				if( ht.IsUnobstructed() )
+				var spline = new ShapeHelpers.CubicSpline( pts, offsetPoint, curve.Tension, width );
+				if( spline.IsHit() )
 				{
 					return ( ImGearARTMarkHitTest.Inside );
 				}

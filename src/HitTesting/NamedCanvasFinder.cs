@@ -11,7 +11,7 @@ namespace HitTesting
 	class NamedCanvasFinder : CalloutView
 	{
 		private Canvas					_theCanvas;
-		private readonly string			_kNameStody;
+		private readonly string			_namePrefix;
 		private ImGearDisplayScaleSettings		_scaleSettings;
 		private IImGearScrollableView	_scrollableDisplay;
 
@@ -54,9 +54,9 @@ namespace HitTesting
 				{
 					string name = info.Name;
 
-					if( ( name != null ) && ( name.Length > this._kNameStody.Length ) )
+					if( ( name != null ) && ( name.Length > this._namePrefix.Length ) )
 					{
-						if( name.Substring( 0, this._kNameStody.Length ) == this._kNameStody )
+						if( name.Substring( 0, this._namePrefix.Length ) == this._namePrefix )
 						{
 							canvas = element as Canvas;
 						}

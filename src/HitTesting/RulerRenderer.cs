@@ -8,7 +8,7 @@ namespace HitTesting
 
     internal class RulerRenderer : Drawing.Rendering.MarkOverlay<ImGearARTRuler, object>
     {
-        public RulerRenderer(ImGearARTRuler ruler, NamedCanvasFinder mark, Drawing2.ArtPlacement placement) : base(ruler, mark, placement)
+        public RulerRenderer(ImGearARTRuler ruler, NamedCanvasFinder canvasFinder, Drawing2.ArtPlacement placement) : base(ruler, canvasFinder, placement)
         {
         }
 
@@ -23,13 +23,13 @@ namespace HitTesting
             result[0] = line;
             double[] startVector = new double[] { start.X, start.Y };
             double[] endVector = new double[] { end.X, end.Y };
-            double[] direction = Drawing.Geometry.ShapeHelpers.VectorMath.SolveRoots(Drawing.Geometry.ShapeHelpers.VectorMath.Subtract(endVector, startVector));
-            double[] opposite = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, -1.0);
-            double[] forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, startLength / 2.0);
+            double[] normal = Drawing.Geometry.ShapeHelpers.VectorMath.UnitNormal(Drawing.Geometry.ShapeHelpers.VectorMath.Subtract(endVector, startVector));
+            double[] opposite = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(normal, -1.0);
+            double[] forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(normal, startLength / 2.0);
             double[] backwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(opposite, startLength / 2.0);
             ImGearPoint[] startTick = new ImGearPoint[] { Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(startVector, forwardOffset)), Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(startVector, backwardOffset)) };
             result[1] = startTick;
-            forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(direction, endLength / 2.0);
+            forwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(normal, endLength / 2.0);
             backwardOffset = Drawing.Geometry.ShapeHelpers.VectorMath.Scale(opposite, endLength / 2.0);
             ImGearPoint[] endTick = new ImGearPoint[] { Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(endVector, forwardOffset)), Drawing.Geometry.ShapeHelpers.VectorMath.ToPoint(Drawing.Geometry.ShapeHelpers.VectorMath.Add(endVector, backwardOffset)) };
             result[2] = endTick;

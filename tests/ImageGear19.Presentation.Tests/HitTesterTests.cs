@@ -120,13 +120,13 @@ namespace ImageGear19.Presentation.Tests
             // CurveHitTester itself calls CurvePointConverter, a WPF renderer that Mono can't load;
             // this is the rule it applies to each segment of the curve, in device points.
             ImGearDoublePoint[] segment = { Device(0, 0), Device(0, 0), Device(60, 40), Device(120, 0) };
-            Assert.True(new ShapeHelpers.CubicSpline(segment, Device(30, 24), 0.5, 2).IsUnobstructed());
-            Assert.False(new ShapeHelpers.CubicSpline(segment, Device(30, 32), 0.5, 2).IsUnobstructed());
+            Assert.True(new ShapeHelpers.CubicSpline(segment, Device(30, 24), 0.5, 2).IsHit());
+            Assert.False(new ShapeHelpers.CubicSpline(segment, Device(30, 32), 0.5, 2).IsHit());
 
             // Here the X polynomial's slope is linear in t: one root.
             ImGearDoublePoint[] linear = { Device(0, 0), Device(0, 0), Device(10, 10), Device(30, 0) };
-            Assert.True(new ShapeHelpers.CubicSpline(linear, Device(10, 10), 0.5, 2).IsUnobstructed());
-            Assert.False(new ShapeHelpers.CubicSpline(linear, Device(10, 20), 0.5, 2).IsUnobstructed());
+            Assert.True(new ShapeHelpers.CubicSpline(linear, Device(10, 10), 0.5, 2).IsHit());
+            Assert.False(new ShapeHelpers.CubicSpline(linear, Device(10, 20), 0.5, 2).IsHit());
         }
 
         [Fact]

@@ -118,7 +118,7 @@ namespace Drawing.Geometry
         {
             double[] origin = new double[2] { point.X, point.Y };
             double[] next = new double[2] { neighbor.X, neighbor.Y };
-            double[] normal = ShapeHelpers.VectorMath.SolveRoots(ShapeHelpers.VectorMath.Subtract(next, origin));
+            double[] normal = ShapeHelpers.VectorMath.UnitNormal(ShapeHelpers.VectorMath.Subtract(next, origin));
             double[] opposite = ShapeHelpers.VectorMath.Scale(normal, -1);
             double[] forward = ShapeHelpers.VectorMath.Scale(normal, length / 2);
             double[] backward = ShapeHelpers.VectorMath.Scale(opposite, length / 2);

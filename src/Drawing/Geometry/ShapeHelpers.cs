@@ -10,27 +10,27 @@ namespace Drawing.Geometry
 {
     internal class ShapeHelpers
     {
-        public static Color ToMediaColor(int Plane, IImGearRGBQuad quad)
+        public static Color ToMediaColor(int opacity, IImGearRGBQuad quad)
         {
             if (quad == null)
             {
                 return Colors.Transparent;
             }
-            return Color.FromArgb((byte)Plane, quad.Red, quad.Green, quad.Blue);
+            return Color.FromArgb((byte)opacity, quad.Red, quad.Green, quad.Blue);
         }
 
-        public static Point[] GetHandlePoints(Point MidPoint, IImGearRectangle rect)
+        public static Point[] GetHandlePoints(Point tip, IImGearRectangle rect)
         {
             int num = 0;
             int num2 = 0;
-            Point point = new Point(MidPoint.X - (double)rect.Left, MidPoint.Y - (double)rect.Top);
+            Point point = new Point(tip.X - (double)rect.Left, tip.Y - (double)rect.Top);
             if (point.X - point.Y * (double)rect.Width / (double)rect.Height > 0.0)
             {
-                point = new Point(MidPoint.X - (double)rect.Right, MidPoint.Y - (double)rect.Top);
+                point = new Point(tip.X - (double)rect.Right, tip.Y - (double)rect.Top);
                 if (point.X + point.Y * (double)rect.Width / (double)rect.Height > 0.0)
                 {
                     num2 = rect.Height / 8;
-                    if (MidPoint.Y < (double)(rect.Top + rect.Height / 2))
+                    if (tip.Y < (double)(rect.Top + rect.Height / 2))
                     {
                         point = new Point((double)rect.Right, (double)(rect.Top + rect.Height / 4));
                     }
@@ -42,7 +42,7 @@ namespace Drawing.Geometry
                 else
                 {
                     num = rect.Width / 8;
-                    if (MidPoint.X < (double)(rect.Left + rect.Width / 2))
+                    if (tip.X < (double)(rect.Left + rect.Width / 2))
                     {
                         point = new Point((double)(rect.Left + rect.Width / 4), (double)rect.Top);
                     }
@@ -54,11 +54,11 @@ namespace Drawing.Geometry
             }
             else
             {
-                point = new Point(MidPoint.X - (double)rect.Right, MidPoint.Y - (double)rect.Top);
+                point = new Point(tip.X - (double)rect.Right, tip.Y - (double)rect.Top);
                 if (point.X + point.Y * (double)rect.Width / (double)rect.Height > 0.0)
                 {
                     num = rect.Width / 8;
-                    if (MidPoint.X < (double)(rect.Left + rect.Width / 2))
+                    if (tip.X < (double)(rect.Left + rect.Width / 2))
                     {
                         point = new Point((double)(rect.Left + rect.Width / 4), (double)rect.Bottom);
                     }
@@ -70,7 +70,7 @@ namespace Drawing.Geometry
                 else
                 {
                     num2 = rect.Height / 8;
-                    if (MidPoint.Y < (double)(rect.Top + rect.Height / 2))
+                    if (tip.Y < (double)(rect.Top + rect.Height / 2))
                     {
                         point = new Point((double)rect.Left, (double)(rect.Top + rect.Height / 4));
                     }
@@ -150,13 +150,13 @@ namespace Drawing.Geometry
             return array;
         }
 
-        public static ImGearPoint[] ComputeArrowheadPoints(ImGearPoint[] points, double angle, int l, int a)
+        public static ImGearPoint[] ComputeArrowheadPoints(ImGearPoint[] points, double angle, int index, int length)
         {
             ImGearPoint[] array = new ImGearPoint[2];
             double num = (double)(points[1].X - points[0].X);
             double num2 = (double)(points[1].Y - points[0].Y);
-            int x = points[l].X;
-            int y = points[l].Y;
+            int x = points[index].X;
+            int y = points[index].Y;
             if (num == 0.0 && num2 == 0.0)
             {
                 array[0].X = (array[1].X = x);
@@ -168,10 +168,10 @@ namespace Drawing.Geometry
                 double num4 = num3 + angle;
                 double num5 = Math.Cos(num4);
                 double num6 = Math.Sin(num4);
-                array[0].X = x + (int)((double)a * num5 + 0.5);
-                array[0].Y = y + (int)((double)a * num6 + 0.5);
-                array[1].X = x - (int)((double)a * num5 + 0.5);
-                array[1].Y = y - (int)((double)a * num6 + 0.5);
+                array[0].X = x + (int)((double)length * num5 + 0.5);
+                array[0].Y = y + (int)((double)length * num6 + 0.5);
+                array[1].X = x - (int)((double)length * num5 + 0.5);
+                array[1].Y = y - (int)((double)length * num6 + 0.5);
             }
             return array;
         }
@@ -271,35 +271,35 @@ namespace Drawing.Geometry
                 }
             }
 
-            public Point[] ArrayAnchor
+            public Point[] Polyline
             {
                 get
                 {
-                    return this.m_ArrayAnchor;
+                    return this.m_Polyline;
                 }
                 set
                 {
-                    this.m_ArrayAnchor = value;
+                    this.m_Polyline = value;
                 }
             }
 
-            public int RenderingMode
+            public int Width
             {
                 get
                 {
-                    return this.m_RenderingMode;
+                    return this.m_Width;
                 }
                 set
                 {
-                    this.m_RenderingMode = value;
+                    this.m_Width = value;
                 }
             }
 
             public HandleState(Point anchor, Point[] polyline, int width)
             {
                 this.m_Anchor = anchor;
-                this.m_ArrayAnchor = polyline;
-                this.m_RenderingMode = width;
+                this.m_Polyline = polyline;
+                this.m_Width = width;
             }
 
             /// <summary>
@@ -307,10 +307,10 @@ namespace Drawing.Geometry
             /// </summary>
             public bool IsHit()
             {
-                int count = (this.m_ArrayAnchor == null) ? 0 : this.m_ArrayAnchor.Length;
+                int count = (this.m_Polyline == null) ? 0 : this.m_Polyline.Length;
                 for (int i = 0; i < Math.Min(count, Math.Max(1, count - 1)); i++)
                 {
-                    SegmentState segment = new SegmentState(this.m_Anchor, new Point[] { this.m_ArrayAnchor[i], this.m_ArrayAnchor[Math.Min(i + 1, count - 1)] }, this.m_RenderingMode);
+                    SegmentState segment = new SegmentState(this.m_Anchor, new Point[] { this.m_Polyline[i], this.m_Polyline[Math.Min(i + 1, count - 1)] }, this.m_Width);
                     segment.Index = i;
                     if (segment.IsHit())
                     {
@@ -322,14 +322,14 @@ namespace Drawing.Geometry
 
             private Point m_Anchor;
 
-            private Point[] m_ArrayAnchor;
+            private Point[] m_Polyline;
 
-            private int m_RenderingMode;
+            private int m_Width;
         }
 
         public class VectorMath
         {
-            public static double[] SolveRoots(double[] a)
+            public static double[] UnitNormal(double[] a)
             {
                 if (VectorMath.AreEqual(a[0], 0.0) && VectorMath.AreEqual(a[1], 0.0))
                 {
@@ -541,17 +541,17 @@ namespace Drawing.Geometry
 
             private const double Epsilon = 0.0001;
 
-            public CubicSpline(ImGearDoublePoint[] P, ImGearDoublePoint V, double leftT, double rightT)
+            public CubicSpline(ImGearDoublePoint[] P, ImGearDoublePoint V, double tension, double tolerance)
             {
                 this.m_Coefficients = new double[4];
                 this.m_E = new double[4];
-                this.m_MaxT = rightT;
+                this.m_Tolerance = tolerance;
                 this.m_V = new double[]
                 {
                     V.X,
                     V.Y
                 };
-                this.CalculateCoefficients(P, leftT);
+                this.CalculateCoefficients(P, tension);
             }
 
             private void CalculateCoefficients(ImGearDoublePoint[] C, double leftT)
@@ -570,7 +570,7 @@ namespace Drawing.Geometry
                 this.m_E[3] = C[1].Y;
             }
 
-            public bool IsUnobstructed()
+            public bool IsHit()
             {
                 List<double[]> list = this.GetClosedIntervalRoots(this.m_Coefficients, this.m_V[0]);
                 if (list == null || list.Count == 0)
@@ -609,18 +609,18 @@ namespace Drawing.Geometry
                 return true;
             }
 
-            private void AddTInterval(List<double[]> intervalsList, double[] roots, double min, double max, double epsilon)
+            private void AddTInterval(List<double[]> intervalsList, double[] coefficients, double min, double max, double value)
             {
                 double num = Math.Min(min, max);
                 double num2 = Math.Max(min, max);
-                double[] item = this.ProcessCoefficientMonotoneInterval(roots, num, num2, this.m_MaxT, epsilon);
+                double[] item = this.ProcessCoefficientMonotoneInterval(coefficients, num, num2, this.m_Tolerance, value);
                 if (item != null)
                 {
                     intervalsList.Add(item);
                 }
             }
 
-            private void AddTIntervals(List<double[]> intervalsList, double[] roots, double min1, double max, double min2, double epsilon)
+            private void AddTIntervals(List<double[]> intervalsList, double[] coefficients, double min1, double max, double min2, double value)
             {
                 double[] array = new double[]
                 {
@@ -629,11 +629,11 @@ namespace Drawing.Geometry
                     min2
                 };
                 Array.Sort<double>(array);
-                this.AddTInterval(intervalsList, roots, array[0], array[1], epsilon);
-                this.AddTInterval(intervalsList, roots, array[1], array[2], epsilon);
+                this.AddTInterval(intervalsList, coefficients, array[0], array[1], value);
+                this.AddTInterval(intervalsList, coefficients, array[1], array[2], value);
             }
 
-            private void AddTIntervals(List<double[]> intervalsList, double[] roots, double min1, double max, double min2, double min3, double epsilon)
+            private void AddTIntervals(List<double[]> intervalsList, double[] coefficients, double min1, double max, double min2, double min3, double value)
             {
                 double[] array = new double[]
                 {
@@ -643,9 +643,9 @@ namespace Drawing.Geometry
                     min3
                 };
                 Array.Sort<double>(array);
-                this.AddTInterval(intervalsList, roots, array[0], array[1], epsilon);
-                this.AddTInterval(intervalsList, roots, array[1], array[2], epsilon);
-                this.AddTInterval(intervalsList, roots, array[2], array[3], epsilon);
+                this.AddTInterval(intervalsList, coefficients, array[0], array[1], value);
+                this.AddTInterval(intervalsList, coefficients, array[1], array[2], value);
+                this.AddTInterval(intervalsList, coefficients, array[2], array[3], value);
             }
 
             private List<double[]> GetClosedIntervalRoots(double[] coefficient, double value)
@@ -802,7 +802,7 @@ namespace Drawing.Geometry
 
             private double[] m_E;
 
-            private double m_MaxT;
+            private double m_Tolerance;
         }
 
         public class BezierSegment

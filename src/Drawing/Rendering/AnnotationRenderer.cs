@@ -327,18 +327,18 @@ namespace Drawing.Rendering
 
     private ImGearARTMarkHitTest HitTestBoundsHandles(ImGearRectangle bounds, ImGearDoublePoint point, Drawing2.ArtPlacement placement)
     {
-      int num1 = (int) System.Math.Round((double) bounds.Left + (double) (bounds.Width / 2));
-      int num2 = (int) System.Math.Round((double) bounds.Top + (double) (bounds.Height / 2));
+      int centerX = (int) System.Math.Round((double) bounds.Left + (double) (bounds.Width / 2));
+      int centerY = (int) System.Math.Round((double) bounds.Top + (double) (bounds.Height / 2));
       return this.HitTestHandles(new ImGearPoint[8]
       {
         new ImGearPoint(bounds.Left, bounds.Top),
-        new ImGearPoint(num1, bounds.Top),
+        new ImGearPoint(centerX, bounds.Top),
         new ImGearPoint(bounds.Right, bounds.Top),
-        new ImGearPoint(bounds.Right, num2),
+        new ImGearPoint(bounds.Right, centerY),
         new ImGearPoint(bounds.Right, bounds.Bottom),
-        new ImGearPoint(num1, bounds.Bottom),
+        new ImGearPoint(centerX, bounds.Bottom),
         new ImGearPoint(bounds.Left, bounds.Bottom),
-        new ImGearPoint(bounds.Left, num2)
+        new ImGearPoint(bounds.Left, centerY)
       }, point, placement);
     }
 

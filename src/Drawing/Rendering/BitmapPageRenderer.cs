@@ -13,20 +13,20 @@ namespace Drawing.Rendering
     internal class BitmapPageRenderer : PageRenderSurface
     {
         // private instance variable
-        private BitmapImage m_ImageRepressention;
+        private BitmapImage m_Bitmap;
 
         public BitmapPageRenderer(ImGearRectangle rect, BitmapImage imageRep)
             : base(rect)
         {
-            m_ImageRepressention = imageRep;
+            m_Bitmap = imageRep;
         }
         public override BitmapImage LoadBitmap(Byte[] fileArr, ImGearTransparency transparency)
         {
-            if (m_ImageRepressention != null)
+            if (m_Bitmap != null)
             {
                 MemoryStream stream = new MemoryStream(fileArr);
-                InitializeBitmap(m_ImageRepressention, stream, transparency);
-                return m_ImageRepressention;
+                InitializeBitmap(m_Bitmap, stream, transparency);
+                return m_Bitmap;
             }
             else
             {
@@ -35,15 +35,15 @@ namespace Drawing.Rendering
         }
 
         /// <summary>
-        /// Renders the specified andApp page onto the existing m_ImageRepressention
+        /// Renders the specified page onto the existing m_Bitmap
         /// </summary>
         /// <returns>Rendered media bitmap source</returns>
-        public override BitmapImage RenderPage(ImGearPage andApp)
+        public override BitmapImage RenderPage(ImGearPage page)
         {
-            if (m_ImageRepressention != null)
+            if (m_Bitmap != null)
             {
-                InitializeBitmapFromPage(m_ImageRepressention, andApp);
-                return m_ImageRepressention;
+                InitializeBitmapFromPage(m_Bitmap, page);
+                return m_Bitmap;
             }
             else
                 return null;
@@ -68,12 +68,12 @@ namespace Drawing.Rendering
             ui.Arrange(new Rect(0, 0, ui.RenderSize.Width, ui.RenderSize.Height));
             BitmapSurface surface = new BitmapSurface((int)w1, (int)h1);
             surface.RenderElement(ui, null);
-            BmpBitmapEncoder memorystrem = new System.Windows.Media.Imaging.BmpBitmapEncoder();
+            BmpBitmapEncoder encoder = new System.Windows.Media.Imaging.BmpBitmapEncoder();
             MemoryStream stream = new MemoryStream();
-            memorystrem.Frames.Add(BitmapFrame.Create(surface.Bitmap));
-            memorystrem.Save(stream);
+            encoder.Frames.Add(BitmapFrame.Create(surface.Bitmap));
+            encoder.Save(stream);
             stream.Seek(0, System.IO.SeekOrigin.Begin);
-            InitializeBitmap(m_ImageRepressention, stream, null);
+            InitializeBitmap(m_Bitmap, stream, null);
         }
         public override void ApplyTransform(Transform transformMatrix, ImGearRectangle mrect, string strTicket)
         { }

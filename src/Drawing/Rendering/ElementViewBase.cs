@@ -7,15 +7,15 @@ namespace Drawing.Rendering
     /// </summary>
     internal class ElementViewBase
     {
-        private readonly ElementContext node;
+        private readonly ElementContext surface;
         private readonly ImGearRectangle pageRect;
-        private readonly ImGearOrientationModes mode;
+        private readonly ImGearOrientationModes orientation;
 
-        public ElementViewBase(ElementContext node, ImGearRectangle pageRect, ImGearOrientationModes mode)
+        public ElementViewBase(ElementContext surface, ImGearRectangle pageRect, ImGearOrientationModes orientation)
         {
-            this.node = node;
+            this.surface = surface;
             this.pageRect = pageRect;
-            this.mode = mode;
+            this.orientation = orientation;
         }
     }
 }

@@ -3,16 +3,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using ImageGear2Art = ImageGear.ART;
+using ImageGear.ART;
 using ImageGear.Core;
 using HitTesting;
 using Drawing2;
 namespace Drawing.Rendering
 {
-    internal class EllipseArtBinding : MarkOverlay<ImageGear2Art.ImGearARTEllipse, object>
+    internal class EllipseArtBinding : MarkOverlay<ImGearARTEllipse, object>
     {
-        public EllipseArtBinding(ImageGear2Art.ImGearARTEllipse artObj, NamedCanvasFinder argument, ArtPlacement parser)
-            : base(artObj, argument, parser)
+        public EllipseArtBinding(ImGearARTEllipse ellipse, NamedCanvasFinder canvasFinder, ArtPlacement placement)
+            : base(ellipse, canvasFinder, placement)
         { }
 
         protected override object BuildElements(IList<UIElement> elements)

@@ -151,7 +151,7 @@ namespace Drawing.Rendering
             }
         }
 
-        public Canvas PageUnit { get { return canvas; } }
+        public Canvas Canvas { get { return canvas; } }
 
         public override void BeginRender()
         {

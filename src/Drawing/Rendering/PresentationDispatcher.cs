@@ -92,7 +92,7 @@ namespace Drawing.Rendering
 
         private static NamedCanvasFinder CreateView(PageCanvasView surface, bool showHandles)
         {
-            return new NamedCanvasFinder(surface.PageUnit, showHandles);
+            return new NamedCanvasFinder(surface.Canvas, showHandles);
         }
 
         /// <summary>Where the whole page lies on the device.</summary>

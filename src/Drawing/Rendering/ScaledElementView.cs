@@ -8,8 +8,8 @@ namespace Drawing.Rendering
     {
         private UIElement m_UiElement;
         private IGDisplay.ImGearDisplayScaleSettings m_ScaleSetting;
-        public ScaledElementView(ElementContext node, ImGearRectangle pageRect, ImGearOrientationModes mode)
-            : base(node, pageRect, mode)
+        public ScaledElementView(ElementContext surface, ImGearRectangle pageRect, ImGearOrientationModes orientation)
+            : base(surface, pageRect, orientation)
         { }
         public UIElement Element
         {
