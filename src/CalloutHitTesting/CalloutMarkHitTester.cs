@@ -22,7 +22,7 @@ namespace CalloutHitTesting
             this.position = position;
             this.text = text;
             this.textBlock = textBlock;
-            canvasFinder = (NamedCanvasFinder)(object)view;
+            canvasFinder = (NamedCanvasFinder)view;
             this.placement = placement;
         }
 

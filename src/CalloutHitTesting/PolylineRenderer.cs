@@ -56,11 +56,11 @@ namespace CalloutHitTesting
         public static Line CreateLine(ImGearPoint start, ImGearPoint end, int thickness, int opacity, IImGearRGBQuad color)
         {
             Line line = new Line();
-            line.X1 = Convert.ToDouble(start.X);
-            line.Y1 = Convert.ToDouble(start.Y);
-            line.X2 = Convert.ToDouble(end.X);
-            line.Y2 = Convert.ToDouble(end.Y);
-            line.StrokeThickness = (thickness == 1) ? 0.5 : ((double) thickness);
+            line.X1 = start.X;
+            line.Y1 = start.Y;
+            line.X2 = end.X;
+            line.Y2 = end.Y;
+            line.StrokeThickness = (thickness == 1) ? 0.5 : thickness;
             if (color != null)
             {
                 line.Stroke = new SolidColorBrush(ShapeHelpers.ToMediaColor(opacity, color));

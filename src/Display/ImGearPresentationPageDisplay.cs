@@ -387,8 +387,7 @@ namespace ImageGear.Display
         /// </returns>
         public ImGearScrollInfo ScrollTo(IImGearScrollableView pageView, int positionX, int positionY)
         {
-            ImGearScrollInfo info = _imGearPageDisplay.ScrollTo(pageView, positionX, positionY);
-            return info;
+            return _imGearPageDisplay.ScrollTo(pageView, positionX, positionY);
         }
 
         /// <summary>

@@ -154,22 +154,22 @@ namespace HitTesting
             textBlock.FontSize = text.FontDisablePPM ? text.FontSize * (ArtPlacement.StandardDisplayDpi / ArtPlacement.StandardImageDpi) : placement.FontSizeToDevice(text.FontSize, ArtPlacement.StandardDisplayDpi);
             textBlock.FontFamily = new FontFamily(text.FontName);
 
-            if (((int)text.FontStyleART & 1) == 1)
+            if ((text.FontStyleART & ImGearARTFontStyles.Bold) == ImGearARTFontStyles.Bold)
             {
                 textBlock.FontWeight = FontWeights.Bold;
             }
 
-            if (((int)text.FontStyleART & 2) == 2)
+            if ((text.FontStyleART & ImGearARTFontStyles.Italic) == ImGearARTFontStyles.Italic)
             {
                 textBlock.FontStyle = FontStyles.Italic;
             }
 
-            if (((int)text.FontStyleART & 8) == 8)
+            if ((text.FontStyleART & ImGearARTFontStyles.Strikethrough) == ImGearARTFontStyles.Strikethrough)
             {
                 textBlock.TextDecorations.Add(TextDecorations.Strikethrough);
             }
 
-            if (((int)text.FontStyleART & 4) == 4)
+            if ((text.FontStyleART & ImGearARTFontStyles.Underline) == ImGearARTFontStyles.Underline)
             {
                 textBlock.TextDecorations.Add(TextDecorations.Underline);
             }
@@ -253,7 +253,7 @@ namespace HitTesting
             formatted.MaxTextWidth = area.Width;
             formatted.Trimming = ((text.TextTrimming == ImageGear.ART.ImGearARTTextTrimming.EllipsisCharacter) ? TextTrimming.CharacterEllipsis : TextTrimming.None);
 
-            int width = ((formatted.Width <= (double)area.Width) ? ((int)formatted.Width) + 1 : area.Width);
+            int width = ((formatted.Width <= area.Width) ? ((int)formatted.Width) + 1 : area.Width);
             int height;
 
             if (formatted.Height > area.Height)
@@ -341,7 +341,7 @@ namespace HitTesting
                 || mode == Core.ImGearOrientationModes.LEFT_TOP
                 || mode == Core.ImGearOrientationModes.RIGHT_BOTTOM;
 
-            Core.IImGearRectangle bounds = placement.ToDevice(((ImGearARTMark)text).Bounds);
+            Core.IImGearRectangle bounds = placement.ToDevice(text.Bounds);
             Core.IImGearRectangle area = keepSize ? new Core.ImGearRectangle(0, 0, bounds.Width, bounds.Height) : new Core.ImGearRectangle(0, 0, bounds.Height, bounds.Width);
 
             ApplyFont(textBlock, text, placement);
@@ -407,7 +407,7 @@ namespace HitTesting
             ApplyOrientation(textBlock, orientation.Value);
             textBlock.Clip = new RectangleGeometry
             {
-                Rect = new Rect(0.0, 0.0, (double)area.Width, (double)area.Height)
+                Rect = new Rect(0.0, 0.0, area.Width, area.Height)
             };
             Canvas.SetLeft(element, origin.X);
             Canvas.SetTop(element, origin.Y);

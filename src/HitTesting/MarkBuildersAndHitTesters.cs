@@ -336,7 +336,6 @@ namespace HitTesting
 		#region methods
 		public ImGearARTMarkHitTest	HitTest()
 		{
-			ImGearDoublePoint offsetPoint = this.offsetPoint;
 			ImGearPoint[] points = curve.Points;
 			ImGearDoublePoint[] doubles = CurvePointConverter.ToDoublePoints( points );
 			transform.ScalePoints( doubles );
@@ -347,7 +346,6 @@ namespace HitTesting
 			{
 				width = 2;
 			}
-			ShapeHelpers.VectorMath.ToVector( offsetPoint );
 			
 			for( int i = 0; i < doubles.Length - 1; )
 			{

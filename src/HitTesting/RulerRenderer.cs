@@ -103,14 +103,15 @@ namespace HitTesting
 
         private static string FormatLength(ImGearARTRuler ruler)
         {
-            double dx = ((double) Math.Abs((int) (ruler.StartPoint.X - ruler.EndPoint.X))) * ruler.AspectNumeratorX;
-            dx /= (double) ruler.AspectDenominatorX;
-            double dy = ((double) Math.Abs((int) (ruler.StartPoint.Y - ruler.EndPoint.Y))) * ruler.AspectNumeratorY;
-            dy /= (double) ruler.AspectDenominatorY;
+            double dx = ((double) Math.Abs(ruler.StartPoint.X - ruler.EndPoint.X)) * ruler.AspectNumeratorX;
+            dx /= ruler.AspectDenominatorX;
+            double dy = ((double) Math.Abs(ruler.StartPoint.Y - ruler.EndPoint.Y)) * ruler.AspectNumeratorY;
+            dy /= ruler.AspectDenominatorY;
             double length = Math.Sqrt((dx * dx) + (dy * dy));
             string format = CalloutHitTesting.PrimaryStringTable.GetPrimaryString(1292982932);
-            for (int digits = Math.Min(ruler.Precision, 10); digits >= 0 && digits-- > 0; format = format + CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982938))
+            for (int digits = Math.Min(ruler.Precision, 10); digits-- > 0; )
             {
+                format += CalloutHitTesting.TertiaryStringTable.GetTertiaryString(1292982938);
             }
             string value = length.ToString(format);
             string labelText = ruler.Label;

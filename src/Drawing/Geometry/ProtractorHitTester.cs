@@ -36,10 +36,10 @@ namespace Drawing.Geometry
             ImGearARTText label = ProtractorRenderer.CreateLabel(this.protractor, this.placement);
 
             ShapeHelpers.ShapeRegion region = new ShapeHelpers.ShapeRegion(point, new Point[] { 
-                new Point((double)label.X, (double)label.Y), 
-                new Point((double)(label.X + label.Width), (double)label.Y), 
-                new Point((double)(label.X + label.Width), (double)(label.Y + label.Height)),
-                new Point((double)(label.X), (double)(label.Y + label.Height))});
+                new Point(label.X, label.Y), 
+                new Point(label.X + label.Width, label.Y), 
+                new Point(label.X + label.Width, label.Y + label.Height),
+                new Point(label.X, label.Y + label.Height)});
 
             
             if (region.Contains())
@@ -120,14 +120,14 @@ namespace Drawing.Geometry
 
                 if (offset[0] >= 0)
                     if (offset[1] >= 0)
-                        return (int)1; //lower right quarter
+                        return 1; //lower right quarter
                     else
-                        return (int)2; //upper right quarter
+                        return 2; //upper right quarter
                 else
                     if (offset[1] <= 0)
-                        return (int)3; //upper left quarter
+                        return 3; //upper left quarter
                     else
-                        return (int)4; //lower left quarter
+                        return 4; //lower left quarter
             };
 
             double[] start = toVector(placement.ToDevice(protractor.StartPoint));

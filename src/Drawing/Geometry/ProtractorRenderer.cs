@@ -11,11 +11,6 @@ namespace Drawing.Geometry
     internal partial class ProtractorRenderer :
         Drawing.Rendering.MarkOverlay<ImGearARTProtractor, object>
     {
-        private static ShapeHelpers.BinaryCombiner<double[], double[], double[]> crossProduct;
-        private static ShapeHelpers.BinaryCombiner<double[], double[], double> dotProduct;
-        private static ShapeHelpers.ValueMapper<double[], double[]> spaceVector;
-        private static ShapeHelpers.ValueMapper<ImGearDoublePoint, Point> windowsPoint;
-
         public ProtractorRenderer(ImGearARTProtractor mark, HitTesting.NamedCanvasFinder canvasFinder, Drawing2.ArtPlacement placement)
             : base(mark, canvasFinder, placement)
         {
@@ -144,57 +139,25 @@ namespace Drawing.Geometry
 
         private static Point[] OrderArmPoints(ImGearDoublePoint[] armPoints, ImGearDoublePoint headPoint)
         {
-            ShapeHelpers.BinaryCombiner<double[], double[], double[]> cross;
-            ShapeHelpers.BinaryCombiner<double[], double[], double> dot;
-            ShapeHelpers.ValueMapper<double[], double[]> toSpace;
-            ShapeHelpers.ValueMapper<ImGearDoublePoint, Point> toPoint;
             double[] first, second, normal, up;
             int firstIndex, secondIndex;
 
-            if (crossProduct == null)
-            {
-                crossProduct = new ShapeHelpers.BinaryCombiner<double[], double[], double[]>(Cross);
-            }
-
-            cross = crossProduct;
-
-            if (dotProduct == null)
-            {
-                dotProduct = new ShapeHelpers.BinaryCombiner<double[], double[], double>(Dot);
-            }
-
-            dot = dotProduct;
-
-            if (spaceVector == null)
-            {
-                spaceVector = new ShapeHelpers.ValueMapper<double[], double[]>(ToSpaceVector);
-            }
-
-            toSpace = spaceVector;
-
-            if (windowsPoint == null)
-            {
-                windowsPoint = new ShapeHelpers.ValueMapper<ImGearDoublePoint, Point>(ToPoint);
-            }
-
-            toPoint = windowsPoint;
-
             first = ShapeHelpers.VectorMath.Subtract(ShapeHelpers.VectorMath.ToVector(armPoints[0]), ShapeHelpers.VectorMath.ToVector(headPoint));
             second = ShapeHelpers.VectorMath.Subtract(ShapeHelpers.VectorMath.ToVector(armPoints[1]), ShapeHelpers.VectorMath.ToVector(headPoint));
-            first = toSpace(first);
-            second = toSpace(second);
-            normal = cross(first, second);
+            first = ToSpaceVector(first);
+            second = ToSpaceVector(second);
+            normal = Cross(first, second);
             up = new double[] { 0, 0, 1.0 };
 
             firstIndex = 0;
             secondIndex = 1;
-            if (dot(normal, up) < 0)
+            if (Dot(normal, up) < 0)
             {
                 firstIndex = 1;
                 secondIndex = 0;
             }
 
-            return new Point[] { toPoint(armPoints[firstIndex]), toPoint(armPoints[secondIndex]) };
+            return new Point[] { ToPoint(armPoints[firstIndex]), ToPoint(armPoints[secondIndex]) };
         }
 
         private static double GetAngle(ImGearARTProtractor protractor)

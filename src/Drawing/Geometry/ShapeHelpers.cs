@@ -23,68 +23,68 @@ namespace Drawing.Geometry
         {
             int num = 0;
             int num2 = 0;
-            Point point = new Point(tip.X - (double)rect.Left, tip.Y - (double)rect.Top);
-            if (point.X - point.Y * (double)rect.Width / (double)rect.Height > 0.0)
+            Point point = new Point(tip.X - rect.Left, tip.Y - rect.Top);
+            if (point.X - point.Y * rect.Width / rect.Height > 0.0)
             {
-                point = new Point(tip.X - (double)rect.Right, tip.Y - (double)rect.Top);
-                if (point.X + point.Y * (double)rect.Width / (double)rect.Height > 0.0)
+                point = new Point(tip.X - rect.Right, tip.Y - rect.Top);
+                if (point.X + point.Y * rect.Width / rect.Height > 0.0)
                 {
                     num2 = rect.Height / 8;
-                    if (tip.Y < (double)(rect.Top + rect.Height / 2))
+                    if (tip.Y < rect.Top + rect.Height / 2)
                     {
-                        point = new Point((double)rect.Right, (double)(rect.Top + rect.Height / 4));
+                        point = new Point(rect.Right, rect.Top + rect.Height / 4);
                     }
                     else
                     {
-                        point = new Point((double)rect.Right, (double)(rect.Top + rect.Height * 3 / 4));
+                        point = new Point(rect.Right, rect.Top + rect.Height * 3 / 4);
                     }
                 }
                 else
                 {
                     num = rect.Width / 8;
-                    if (tip.X < (double)(rect.Left + rect.Width / 2))
+                    if (tip.X < rect.Left + rect.Width / 2)
                     {
-                        point = new Point((double)(rect.Left + rect.Width / 4), (double)rect.Top);
+                        point = new Point(rect.Left + rect.Width / 4, rect.Top);
                     }
                     else
                     {
-                        point = new Point((double)(rect.Left + rect.Width * 3 / 4), (double)rect.Top);
+                        point = new Point(rect.Left + rect.Width * 3 / 4, rect.Top);
                     }
                 }
             }
             else
             {
-                point = new Point(tip.X - (double)rect.Right, tip.Y - (double)rect.Top);
-                if (point.X + point.Y * (double)rect.Width / (double)rect.Height > 0.0)
+                point = new Point(tip.X - rect.Right, tip.Y - rect.Top);
+                if (point.X + point.Y * rect.Width / rect.Height > 0.0)
                 {
                     num = rect.Width / 8;
-                    if (tip.X < (double)(rect.Left + rect.Width / 2))
+                    if (tip.X < rect.Left + rect.Width / 2)
                     {
-                        point = new Point((double)(rect.Left + rect.Width / 4), (double)rect.Bottom);
+                        point = new Point(rect.Left + rect.Width / 4, rect.Bottom);
                     }
                     else
                     {
-                        point = new Point((double)(rect.Left + rect.Width * 3 / 4), (double)rect.Bottom);
+                        point = new Point(rect.Left + rect.Width * 3 / 4, rect.Bottom);
                     }
                 }
                 else
                 {
                     num2 = rect.Height / 8;
-                    if (tip.Y < (double)(rect.Top + rect.Height / 2))
+                    if (tip.Y < rect.Top + rect.Height / 2)
                     {
-                        point = new Point((double)rect.Left, (double)(rect.Top + rect.Height / 4));
+                        point = new Point(rect.Left, rect.Top + rect.Height / 4);
                     }
                     else
                     {
-                        point = new Point((double)rect.Left, (double)(rect.Top + rect.Height * 3 / 4));
+                        point = new Point(rect.Left, rect.Top + rect.Height * 3 / 4);
                     }
                 }
             }
             return new Point[]
             {
                 point,
-                new Point(point.X - (double)num, point.Y - (double)num2),
-                new Point(point.X + (double)num, point.Y + (double)num2)
+                new Point(point.X - num, point.Y - num2),
+                new Point(point.X + num, point.Y + num2)
             };
         }
 
@@ -95,31 +95,31 @@ namespace Drawing.Geometry
             array[5] = CurPos;
             if (PrevPos.X == rect.Left)
             {
-                array[1] = new Point((double)rect.Left, (double)rect.Top);
-                array[2] = new Point((double)rect.Right, (double)rect.Top);
-                array[3] = new Point((double)rect.Right, (double)rect.Bottom);
-                array[4] = new Point((double)rect.Left, (double)rect.Bottom);
+                array[1] = new Point(rect.Left, rect.Top);
+                array[2] = new Point(rect.Right, rect.Top);
+                array[3] = new Point(rect.Right, rect.Bottom);
+                array[4] = new Point(rect.Left, rect.Bottom);
             }
             else if (PrevPos.X == rect.Right)
             {
-                array[1] = new Point((double)rect.Right, (double)rect.Top);
-                array[2] = new Point((double)rect.Left, (double)rect.Top);
-                array[3] = new Point((double)rect.Left, (double)rect.Bottom);
-                array[4] = new Point((double)rect.Right, (double)rect.Bottom);
+                array[1] = new Point(rect.Right, rect.Top);
+                array[2] = new Point(rect.Left, rect.Top);
+                array[3] = new Point(rect.Left, rect.Bottom);
+                array[4] = new Point(rect.Right, rect.Bottom);
             }
             else if (PrevPos.Y == rect.Top)
             {
-                array[1] = new Point((double)rect.Left, (double)rect.Top);
-                array[2] = new Point((double)rect.Left, (double)rect.Bottom);
-                array[3] = new Point((double)rect.Right, (double)rect.Bottom);
-                array[4] = new Point((double)rect.Right, (double)rect.Top);
+                array[1] = new Point(rect.Left, rect.Top);
+                array[2] = new Point(rect.Left, rect.Bottom);
+                array[3] = new Point(rect.Right, rect.Bottom);
+                array[4] = new Point(rect.Right, rect.Top);
             }
             else if (PrevPos.Y == rect.Bottom)
             {
-                array[1] = new Point((double)rect.Left, (double)rect.Bottom);
-                array[2] = new Point((double)rect.Left, (double)rect.Top);
-                array[3] = new Point((double)rect.Right, (double)rect.Top);
-                array[4] = new Point((double)rect.Right, (double)rect.Bottom);
+                array[1] = new Point(rect.Left, rect.Bottom);
+                array[2] = new Point(rect.Left, rect.Top);
+                array[3] = new Point(rect.Right, rect.Top);
+                array[4] = new Point(rect.Right, rect.Bottom);
             }
             else
             {
@@ -130,7 +130,7 @@ namespace Drawing.Geometry
 
         public static Point ToWindowsPoint(ImGearPoint point)
         {
-            return new Point((double)point.X, (double)point.Y);
+            return new Point(point.X, point.Y);
         }
 
         public static Point ToWindowsPoint(IImGearDoublePoint point)
@@ -153,8 +153,8 @@ namespace Drawing.Geometry
         public static ImGearPoint[] ComputeArrowheadPoints(ImGearPoint[] points, double angle, int index, int length)
         {
             ImGearPoint[] array = new ImGearPoint[2];
-            double num = (double)(points[1].X - points[0].X);
-            double num2 = (double)(points[1].Y - points[0].Y);
+            double num = points[1].X - points[0].X;
+            double num2 = points[1].Y - points[0].Y;
             int x = points[index].X;
             int y = points[index].Y;
             if (num == 0.0 && num2 == 0.0)
@@ -168,10 +168,10 @@ namespace Drawing.Geometry
                 double num4 = num3 + angle;
                 double num5 = Math.Cos(num4);
                 double num6 = Math.Sin(num4);
-                array[0].X = x + (int)((double)length * num5 + 0.5);
-                array[0].Y = y + (int)((double)length * num6 + 0.5);
-                array[1].X = x - (int)((double)length * num5 + 0.5);
-                array[1].Y = y - (int)((double)length * num6 + 0.5);
+                array[0].X = x + (int)(length * num5 + 0.5);
+                array[0].Y = y + (int)(length * num6 + 0.5);
+                array[1].X = x - (int)(length * num5 + 0.5);
+                array[1].Y = y - (int)(length * num6 + 0.5);
             }
             return array;
         }
@@ -412,8 +412,8 @@ namespace Drawing.Geometry
             {
                 return new double[]
                 {
-                    (double)p.X,
-                    (double)p.Y
+                    p.X,
+                    p.Y
                 };
             }
 
@@ -428,12 +428,12 @@ namespace Drawing.Geometry
 
             public static Point ToWindowsPoint(double[] v)
             {
-                return new Point((double)((int)v[0]), (double)((int)v[1]));
+                return new Point((int)v[0], (int)v[1]);
             }
 
             public static Point ToWindowsPoint(IImGearPoint v)
             {
-                return new Point((double)v.X, (double)v.Y);
+                return new Point(v.X, v.Y);
             }
 
             public static Point ToWindowsPoint(IImGearDoublePoint v)
@@ -443,7 +443,7 @@ namespace Drawing.Geometry
 
             public static IImGearPoint ToPointInterface(double[] v)
             {
-                return (IImGearPoint)new ImGearPoint((int)v[0], (int)v[1]);
+                return new ImGearPoint((int)v[0], (int)v[1]);
             }
 
             public static ImGearPoint ToPoint(double[] v)

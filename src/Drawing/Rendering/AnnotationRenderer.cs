@@ -32,31 +32,31 @@ namespace Drawing.Rendering
       public static readonly System.Windows.Media.Color FillColor = Colors.White;
       public static readonly System.Windows.Media.Color BorderColor = Colors.Blue;
       public static readonly int BorderWidth = 1;
-      public static readonly int Opacity = (int)byte.MaxValue;
+      public static readonly int Opacity = byte.MaxValue;
     }
 
     private const int SemiTransparentAlpha = 127;
-    private TextBlock measureTextBlock = (TextBlock) null;
+    private TextBlock measureTextBlock = null;
     private double handleSize = 8.0;
-    private System.Windows.Media.Color semiTransparentWhite = Color.FromArgb((byte) 127, Colors.White.R, Colors.White.G, Colors.White.B);
+    private System.Windows.Media.Color semiTransparentWhite = Color.FromArgb(SemiTransparentAlpha, Colors.White.R, Colors.White.G, Colors.White.B);
 
     public IImGearRectangle CreateHandleBounds(IImGearPoint center)
     {
-      return (IImGearRectangle) new ImGearRectangle((int) System.Math.Round((double) center.X - this.handleSize / 2.0), (int) System.Math.Round((double) center.Y - this.handleSize / 2.0), (int) System.Math.Round(this.handleSize), (int) System.Math.Round(this.handleSize));
+      return new ImGearRectangle((int) System.Math.Round(center.X - this.handleSize / 2.0), (int) System.Math.Round(center.Y - this.handleSize / 2.0), (int) System.Math.Round(this.handleSize), (int) System.Math.Round(this.handleSize));
     }
 
     private void AddHandle(ref List<UIElement> elements, ImGearPoint point)
     {
       Rectangle rectangle = new Rectangle();
-      rectangle.Opacity = (double) HandleStyle.Opacity;
-      rectangle.Fill = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.FillColor);
-      rectangle.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.BorderColor);
-      rectangle.StrokeThickness = (double) HandleStyle.BorderWidth;
+      rectangle.Opacity = HandleStyle.Opacity;
+      rectangle.Fill = new SolidColorBrush(HandleStyle.FillColor);
+      rectangle.Stroke = new SolidColorBrush(HandleStyle.BorderColor);
+      rectangle.StrokeThickness = HandleStyle.BorderWidth;
       rectangle.Width = this.handleSize;
       rectangle.Height = this.handleSize;
-      Canvas.SetLeft((UIElement) rectangle, (double) point.X - this.handleSize / 2.0);
-      Canvas.SetTop((UIElement) rectangle, (double) point.Y - this.handleSize / 2.0);
-      elements.Add((UIElement) rectangle);
+      Canvas.SetLeft(rectangle, point.X - this.handleSize / 2.0);
+      Canvas.SetTop(rectangle, point.Y - this.handleSize / 2.0);
+      elements.Add(rectangle);
     }
 
     private IList<UIElement> CreateHandles(ImGearPoint[] points)
@@ -65,17 +65,17 @@ namespace Drawing.Rendering
       foreach (ImGearPoint imGearPoint in points)
       {
         Rectangle rectangle = new Rectangle();
-        rectangle.Opacity = (double) HandleStyle.Opacity;
-        rectangle.Fill = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.FillColor);
-        rectangle.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(HandleStyle.BorderColor);
-        rectangle.StrokeThickness = (double) HandleStyle.BorderWidth;
+        rectangle.Opacity = HandleStyle.Opacity;
+        rectangle.Fill = new SolidColorBrush(HandleStyle.FillColor);
+        rectangle.Stroke = new SolidColorBrush(HandleStyle.BorderColor);
+        rectangle.StrokeThickness = HandleStyle.BorderWidth;
         rectangle.Width = this.handleSize;
         rectangle.Height = this.handleSize;
-        Canvas.SetLeft((UIElement) rectangle, (double) imGearPoint.X - this.handleSize / 2.0);
-        Canvas.SetTop((UIElement) rectangle, (double) imGearPoint.Y - this.handleSize / 2.0);
-        uiElementList.Add((UIElement) rectangle);
+        Canvas.SetLeft(rectangle, imGearPoint.X - this.handleSize / 2.0);
+        Canvas.SetTop(rectangle, imGearPoint.Y - this.handleSize / 2.0);
+        uiElementList.Add(rectangle);
       }
-      return (IList<UIElement>) uiElementList;
+      return uiElementList;
     }
 
     public void Draw(ImGearARTText mark, CalloutView view, Drawing2.ArtPlacement placement)
@@ -85,8 +85,8 @@ namespace Drawing.Rendering
 
     private Canvas FindCanvas(Canvas parent, string name)
     {
-      Canvas canvas1 = (Canvas) null;
-      Canvas canvas2 = (Canvas) null;
+      Canvas canvas1 = null;
+      Canvas canvas2 = null;
       foreach (UIElement child in parent.Children)
       {
         if (child.GetType() == typeof (Canvas))
@@ -180,9 +180,9 @@ namespace Drawing.Rendering
       if (view.ShowsHandles() && mark.Callout != null)
       {
         ImGearPoint imGearPoint = new ImGearPoint((int) point.X, (int) point.Y);
-        IImGearPoint calloutPoint = (IImGearPoint) new ImGearPoint(mark.Callout.X + ((ImGearARTMark) mark).Bounds.Left, mark.Callout.Y + ((ImGearARTMark) mark).Bounds.Top);
+        IImGearPoint calloutPoint = new ImGearPoint(mark.Callout.X + mark.Bounds.Left, mark.Callout.Y + mark.Bounds.Top);
         IImGearPoint devicePoint = placement.ToDevice(calloutPoint);
-        if (this.CreateHandleBounds(devicePoint).Contains((IImGearPoint) imGearPoint))
+        if (this.CreateHandleBounds(devicePoint).Contains(imGearPoint))
           return ImGearARTMarkHitTest.Handle;
       }
       ImGearARTMarkHitTest gearArtMarkHitTest = ImGearARTMarkHitTest.Inside;
@@ -192,13 +192,13 @@ namespace Drawing.Rendering
       {
         if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
         {
-          IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
+          IImGearDoublePoint imagePoint = placement.ToImage(point);
           ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
-          gearArtMarkHitTest = HitTestImageBoundsHandles(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+          gearArtMarkHitTest = HitTestImageBoundsHandles(mark.Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
         }
       }
       else if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
-        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+        return this.HitTestBoundsHandles(mark.Bounds, point, placement);
       return gearArtMarkHitTest;
     }
 
@@ -209,11 +209,11 @@ namespace Drawing.Rendering
         return gearArtMarkHitTest;
       if (!checkHandles)
       {
-        IImGearDoublePoint imagePoint = placement.ToImage((IImGearDoublePoint) point);
+        IImGearDoublePoint imagePoint = placement.ToImage(point);
         ImGearPoint roundedPoint = new ImGearPoint((int) imagePoint.X, (int) imagePoint.Y);
-        return HitTestImageBoundsHandles(((ImGearARTMark) mark).Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
+        return HitTestImageBoundsHandles(mark.Bounds, roundedPoint, (int) System.Math.Round(this.handleSize));
       }
-      return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+      return this.HitTestBoundsHandles(mark.Bounds, point, placement);
     }
 
     public ImGearARTMarkHitTest HitTest(ImGearARTPolygon mark, ImGearDoublePoint point, CalloutView view, Drawing2.ArtPlacement placement, bool checkHandles)
@@ -242,7 +242,7 @@ namespace Drawing.Rendering
       if (!checkHandles)
         return gearArtMarkHitTest;
       if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
-        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+        return this.HitTestBoundsHandles(mark.Bounds, point, placement);
       return gearArtMarkHitTest;
     }
 
@@ -282,7 +282,7 @@ namespace Drawing.Rendering
       if (!checkHandles)
         return gearArtMarkHitTest;
       if (view.ShowsHandles() && gearArtMarkHitTest == ImGearARTMarkHitTest.Inside)
-        return this.HitTestBoundsHandles(((ImGearARTMark) mark).Bounds, point, placement);
+        return this.HitTestBoundsHandles(mark.Bounds, point, placement);
       return gearArtMarkHitTest;
     }
 
@@ -305,12 +305,12 @@ namespace Drawing.Rendering
     {
       foreach (ImGearPoint imGearPoint in handlePoints)
       {
-        IImGearDoublePoint imGearDoublePoint = placement.ToImage((IImGearDoublePoint) point);
+        IImGearDoublePoint imGearDoublePoint = placement.ToImage(point);
         ImGearPoint imagePoint = new ImGearPoint((int) imGearDoublePoint.X, (int) imGearDoublePoint.Y);
-        int halfSize = (int) System.Math.Round(placement.ToImage((double) this.handleSize / 2.0));
+        int halfSize = (int) System.Math.Round(placement.ToImage(this.handleSize / 2.0));
         int size = halfSize * 2;
         ImGearRectangle imGearRectangle = new ImGearRectangle(imGearPoint.X - halfSize, imGearPoint.Y - halfSize, size, size);
-        if (imGearRectangle.Contains((IImGearPoint) imagePoint))
+        if (imGearRectangle.Contains(imagePoint))
           return ImGearARTMarkHitTest.Handle;
       }
       return ImGearARTMarkHitTest.Inside;
@@ -352,7 +352,7 @@ namespace Drawing.Rendering
 
     private static void BringCanvasToFront(Canvas parent, string name)
     {
-      Canvas canvas = (Canvas) null;
+      Canvas canvas = null;
       foreach (UIElement child in parent.Children)
       {
         if (child.GetType() == typeof (Canvas))
@@ -395,7 +395,7 @@ namespace Drawing.Rendering
       {
         for (int y = 0; y < 3; y++)
         {
-          if ((x != 1 || y != 1) && new ImGearRectangle(xs[x] - handleSize / 2, ys[y] - handleSize / 2, handleSize, handleSize).Contains((IImGearPoint) imagePoint))
+          if ((x != 1 || y != 1) && new ImGearRectangle(xs[x] - handleSize / 2, ys[y] - handleSize / 2, handleSize, handleSize).Contains(imagePoint))
             return ImGearARTMarkHitTest.Handle;
         }
       }
@@ -461,23 +461,23 @@ namespace Drawing.Rendering
         foreach (KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair1 in pairList)
         {
           Line line = new Line();
-          line.Stroke = (System.Windows.Media.Brush) new SolidColorBrush(this.lineColor);
+          line.Stroke = new SolidColorBrush(this.lineColor);
           line.StrokeThickness = 1.0;
           line.X1 = keyValuePair1.Key.X;
           line.Y1 = keyValuePair1.Key.Y;
           line.X2 = keyValuePair1.Value.X;
           line.Y2 = keyValuePair1.Value.Y;
-          line.Clip = (System.Windows.Media.Geometry) new RectangleGeometry()
+          line.Clip = new RectangleGeometry()
           {
             Rect = new Rect(left, top, width, height)
           };
-          this.canvas.Children.Add((UIElement) line);
+          this.canvas.Children.Add(line);
         }
       }
 
       private void DrawLabel()
       {
-        new ArtTextView(new ImGearARTText(this.labelBounds, TertiaryStringTable.GetTertiaryString(1292982930), (IImGearRGBQuad) new ImGearRGBQuad(200)){FontDisablePPM = true, FontName = SecondaryStringTable.GetSecondaryString(1292982931), FontSize = 16f, AlignmentH = ImGearAlignmentHModes.Center, AlignmentV = ImGearAlignmentVModes.Bottom, Orientation = this.orientation}, (NamedCanvasFinder) this.view, this.placement).Render();
+        new ArtTextView(new ImGearARTText(this.labelBounds, TertiaryStringTable.GetTertiaryString(1292982930), new ImGearRGBQuad(200)){FontDisablePPM = true, FontName = SecondaryStringTable.GetSecondaryString(1292982931), FontSize = 16f, AlignmentH = ImGearAlignmentHModes.Center, AlignmentV = ImGearAlignmentVModes.Bottom, Orientation = this.orientation}, (NamedCanvasFinder) this.view, this.placement).Render();
       }
     }
   }

@@ -26,8 +26,7 @@ namespace Drawing.Rendering
             {
                 ImGearRectangle client = view.ClientRectangle;
                 area.Right = client.Width - 1;
-                ImGearRectangle clientBounds = view.ClientRectangle;
-                area.Bottom = clientBounds.Height - 1;
+                area.Bottom = client.Height - 1;
             }
             else if (canvas != null && (canvas.Width > 0) && (canvas.Height > 0))
             {
@@ -97,7 +96,7 @@ namespace Drawing.Rendering
                 image.Stretch = Stretch.Uniform;
 
             RectangleGeometry clip = new RectangleGeometry();
-            clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+            clip.Rect = new Rect(clipRectangle.Left, clipRectangle.Top, clipRectangle.Width, clipRectangle.Height);
             target.Clip = clip;
 
             image.Width = bitmap.PixelWidth;
@@ -124,7 +123,7 @@ namespace Drawing.Rendering
 
             target.Children.Insert(0, element);
             RectangleGeometry clip = new RectangleGeometry();
-            clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+            clip.Rect = new Rect(clipRectangle.Left, clipRectangle.Top, clipRectangle.Width, clipRectangle.Height);
             target.Clip = clip;
         }
         public override void ApplyTransform(Transform transform, ImGearRectangle clipRectangle, String name)
@@ -145,7 +144,7 @@ namespace Drawing.Rendering
                 {
                     image.RenderTransform = transform;
                     RectangleGeometry clip = new RectangleGeometry();
-                    clip.Rect = new Rect((double)clipRectangle.Left, (double)clipRectangle.Top, (double)clipRectangle.Width, (double)clipRectangle.Height);
+                    clip.Rect = new Rect(clipRectangle.Left, clipRectangle.Top, clipRectangle.Width, clipRectangle.Height);
                     target.Clip = clip;
                 }
             }
@@ -172,7 +171,7 @@ namespace Drawing.Rendering
             {
                 RectangleGeometry clip = new RectangleGeometry();
                 ImGearRectangle client = scrollableView.ClientRectangle;
-                clip.Rect = new Rect((double)client.Left, (double)client.Top, (double)client.Width, (double)client.Height);
+                clip.Rect = new Rect(client.Left, client.Top, client.Width, client.Height);
                 canvas.Clip = clip;
             }
         }
