@@ -85,29 +85,29 @@ namespace Drawing.Rendering
 
     private Canvas FindCanvas(Canvas parent, string name)
     {
-      Canvas canvas1 = null;
-      Canvas canvas2 = null;
+      Canvas candidate = null;
+      Canvas found = null;
       foreach (UIElement child in parent.Children)
       {
         if (child.GetType() == typeof (Canvas))
         {
-          canvas1 = child as Canvas;
+          candidate = child as Canvas;
           if (name == null)
           {
-            if (canvas1.Children.Count > 0 && canvas1.Children[0] is Image)
+            if (candidate.Children.Count > 0 && candidate.Children[0] is Image)
             {
-              canvas2 = canvas1;
+              found = candidate;
               break;
             }
           }
-          else if (string.CompareOrdinal(canvas1.Name, name) == 0)
+          else if (string.CompareOrdinal(candidate.Name, name) == 0)
           {
-            canvas2 = canvas1;
+            found = candidate;
             break;
           }
         }
       }
-      return canvas2;
+      return found;
     }
 
     public void Draw(ImGearARTPolygon mark, CalloutView view, Drawing2.ArtPlacement placement)
@@ -440,33 +440,31 @@ namespace Drawing.Rendering
         double bottom = this.bounds.Bottom;
         double width = this.bounds.Width;
         double height = this.bounds.Height;
-        double num1 = top - width;
-        double num2 = bottom;
-        while (num1 < num2)
+        double fallingY = top - width;
+        double fallingEnd = bottom;
+        while (fallingY < fallingEnd)
         {
-          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, num1), new System.Windows.Point(right, num1 + width));
+          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, fallingY), new System.Windows.Point(right, fallingY + width));
           pairList.Add(keyValuePair);
-          num1 += this.spacing;
+          fallingY += this.spacing;
         }
-        double num3 = top;
-        double num4 = bottom + width;
-        while (num3 < num4)
+        double risingY = top;
+        double risingEnd = bottom + width;
+        while (risingY < risingEnd)
         {
-          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, num3), new System.Windows.Point(right, num3 - width));
+          KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair = new KeyValuePair<System.Windows.Point, System.Windows.Point>(new System.Windows.Point(left, risingY), new System.Windows.Point(right, risingY - width));
           pairList.Add(keyValuePair);
-          num3 += this.spacing;
+          risingY += this.spacing;
         }
-        RectangleGeometry rectangleGeometry = new RectangleGeometry();
-        rectangleGeometry.Rect = new Rect(left, top, width, height);
-        foreach (KeyValuePair<System.Windows.Point, System.Windows.Point> keyValuePair1 in pairList)
+        foreach (KeyValuePair<System.Windows.Point, System.Windows.Point> ends in pairList)
         {
           Line line = new Line();
           line.Stroke = new SolidColorBrush(this.lineColor);
           line.StrokeThickness = 1.0;
-          line.X1 = keyValuePair1.Key.X;
-          line.Y1 = keyValuePair1.Key.Y;
-          line.X2 = keyValuePair1.Value.X;
-          line.Y2 = keyValuePair1.Value.Y;
+          line.X1 = ends.Key.X;
+          line.Y1 = ends.Key.Y;
+          line.X2 = ends.Value.X;
+          line.Y2 = ends.Value.Y;
           line.Clip = new RectangleGeometry()
           {
             Rect = new Rect(left, top, width, height)
