@@ -48,9 +48,9 @@ namespace Drawing.Rendering
             else
                 return null;
         }
-        public override void DrawBitmap(BitmapSource source, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle mrect, string strTicket)
+        public override void DrawBitmap(BitmapSource source, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle clipRectangle, string name)
         { }
-        public override void DrawElement(UIElement ui, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle mrect, string strTicket)
+        public override void DrawElement(UIElement ui, Transform transformMatrix, ImGearDisplayScaleSettings scaleSettings, ImGearRectangle clipRectangle, string name)
         {
             Point pts0 = transformMatrix.Transform(new Point(0, 0));
             Point pts1 = transformMatrix.Transform(new Point(ui.RenderSize.Width, ui.RenderSize.Height));
@@ -75,7 +75,7 @@ namespace Drawing.Rendering
             stream.Seek(0, System.IO.SeekOrigin.Begin);
             InitializeBitmap(m_Bitmap, stream, null);
         }
-        public override void ApplyTransform(Transform transformMatrix, ImGearRectangle mrect, string strTicket)
+        public override void ApplyTransform(Transform transformMatrix, ImGearRectangle clipRectangle, string name)
         { }
     }
 }
